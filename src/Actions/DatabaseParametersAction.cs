@@ -26,7 +26,7 @@ namespace FenraLia.Actions
 
       if (string.IsNullOrEmpty(databaseType))
       {
-        RuntimeExceptions.RaiseMessage("Undefined database type");
+        RuntimeExceptions.RaiseMessage(null, "Undefined database type");
         return false;
       }
 

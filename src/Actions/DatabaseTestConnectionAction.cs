@@ -23,7 +23,7 @@ namespace FenraLia.Actions
 
       if (string.IsNullOrEmpty(databaseType))
       {
-        RuntimeExceptions.RaiseMessage("Undefined database type");
+        RuntimeExceptions.RaiseMessage(null, "Undefined database type");
         return false;
       }
 
@@ -103,7 +103,7 @@ namespace FenraLia.Actions
 
       if (string.IsNullOrEmpty(sqlUser) || string.IsNullOrEmpty(sqlServer))
       {
-        RuntimeExceptions.RaiseMessage("SQLTestConnectionAction: user name or database name is empty");
+        RuntimeExceptions.RaiseMessage(null, "SQLTestConnectionAction: user name or database name is empty");
         return null;
       }
       SqlConnectionStringBuilder b = new SqlConnectionStringBuilder();

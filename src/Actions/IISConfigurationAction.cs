@@ -20,7 +20,7 @@ namespace FenraLia.Actions
       // The site name seeds the app pool name and the host header, so the step fails without it.
       if (iisWebsiteName == null)
       {
-        RuntimeExceptions.RaiseMessage("IISConfigurationAction:website name parameter is null");
+        RuntimeExceptions.RaiseMessage(null, "IISConfigurationAction:website name parameter is null");
         return false;
       }
 

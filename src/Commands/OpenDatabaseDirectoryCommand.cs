@@ -24,7 +24,7 @@ namespace FenraLia.Commands
 
     static OpenDatabaseDirectoryCommand()
     {
-      openDirectory = new RoutedUICommand("Open Directory", "OpenDirectory", typeof(OpenDirectoryCommand));
+      openDirectory = new RoutedUICommand("Open Directory", "OpenDirectory", typeof(OpenDatabaseDirectoryCommand));
     }
 
 

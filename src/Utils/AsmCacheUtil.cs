@@ -1,6 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices.ComTypes;
+using System.Globalization;
+using System.Text;
 
 namespace FenraLia.Utils
 {
@@ -196,6 +199,140 @@ namespace FenraLia.Utils
 		int InstallAssembly(uint dwFlags,
 		[MarshalAs(UnmanagedType.LPWStr)] string pszManifestFilePath,
 		[MarshalAs(UnmanagedType.LPArray)] FUSION_INSTALL_REFERENCE[] pRefData);
+	}
+
+	#endregion
+
+	#region IAssemblyName, IAssemblyEnum and IAssemblyCacheItem interfaces
+
+	/// <summary>
+	/// An assembly's identity in the cache. The methods keep fusion's vtable order.
+	/// </summary>
+	[ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("CD193BC0-B4BC-11d2-9833-00C04FC31D2E")]
+	public interface IAssemblyName
+	{
+		[PreserveSig]
+		int SetProperty(ASM_NAME PropertyId, IntPtr pvProperty, uint cbProperty);
+		[PreserveSig]
+		int GetProperty(ASM_NAME PropertyId, IntPtr pvProperty, ref uint pcbProperty);
+		[PreserveSig]
+		int Finalize();
+		[PreserveSig]
+		int GetDisplayName([Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder szDisplayName, ref uint pccDisplayName, ASM_DISPLAY_FLAGS dwDisplayFlags);
+		[PreserveSig]
+		int BindToObject(ref Guid refIID, IntPtr pAsmBindSink, IntPtr pApplicationContext, [MarshalAs(UnmanagedType.LPWStr)] string szCodeBase, long llFlags, IntPtr pvReserved, uint cbReserved, out IntPtr ppv);
+		[PreserveSig]
+		int GetName(ref uint lpcwBuffer, [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwzName);
+		[PreserveSig]
+		int GetVersion(out uint pdwVersionHi, out uint pdwVersionLow);
+		[PreserveSig]
+		int IsEqual(IAssemblyName pName, ASM_CMP_FLAGS dwCmpFlags);
+		[PreserveSig]
+		int Clone(out IAssemblyName pName);
+	}
+
+	/// <summary>
+	/// Walks the assemblies of one cache.
+	/// </summary>
+	[ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("21b8916c-f28e-11d2-a473-00c04f8ef448")]
+	public interface IAssemblyEnum
+	{
+		/// <summary>
+		/// Returns 0 while there is one more assembly, and S_FALSE (1) past the last one.
+		/// </summary>
+		[PreserveSig]
+		int GetNextAssembly(IntPtr ppAppCtx, out IAssemblyName ppName, uint dwFlags);
+		[PreserveSig]
+		int Reset();
+		[PreserveSig]
+		int Clone(out IAssemblyEnum ppEnum);
+	}
+
+	/// <summary>
+	/// An assembly being installed into the cache.
+	/// </summary>
+	[ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("9e3aaeb4-d1cd-11d2-bab9-00c04f8eceae")]
+	public interface IAssemblyCacheItem
+	{
+		[PreserveSig]
+		int CreateStream(uint dwFlags, [MarshalAs(UnmanagedType.LPWStr)] string pszStreamName, uint dwFormat, uint dwFormatFlags, out IStream ppIStream, ref long puliMaxSize);
+		[PreserveSig]
+		int Commit(uint dwFlags, out long pulDisposition);
+		[PreserveSig]
+		int AbortItem();
+	}
+
+	#endregion
+
+	#region AssemblyCache
+
+	/// <summary>
+	/// Reads the global assembly cache through fusion.
+	/// </summary>
+	public static class AssemblyCache
+	{
+		[DllImport("fusion.dll")]
+		private static extern int CreateAssemblyEnum(out IAssemblyEnum pEnum, IntPtr pUnkReserved, IAssemblyName pName, ASM_CACHE_FLAGS dwFlags, IntPtr pvReserved);
+
+		public static IAssemblyEnum CreateGACEnum()
+		{
+			IAssemblyEnum assemblyEnum;
+			Marshal.ThrowExceptionForHR(CreateAssemblyEnum(out assemblyEnum, IntPtr.Zero, null, ASM_CACHE_FLAGS.ASM_CACHE_GAC, IntPtr.Zero));
+			return assemblyEnum;
+		}
+
+		/// <summary>
+		/// Returns the HRESULT: 0 while there is one more assembly.
+		/// </summary>
+		public static int GetNextAssembly(IAssemblyEnum assemblyEnum, out IAssemblyName name)
+		{
+			return assemblyEnum.GetNextAssembly(IntPtr.Zero, out name, 0);
+		}
+
+		public static string GetName(IAssemblyName name)
+		{
+			uint size = 0;
+			name.GetName(ref size, null);
+			var buffer = new StringBuilder((int)size);
+			Marshal.ThrowExceptionForHR(name.GetName(ref size, buffer));
+			return buffer.ToString();
+		}
+
+		public static Version GetVersion(IAssemblyName name)
+		{
+			uint high, low;
+			Marshal.ThrowExceptionForHR(name.GetVersion(out high, out low));
+			return new Version((int)(high >> 16), (int)(high & 0xFFFF), (int)(low >> 16), (int)(low & 0xFFFF));
+		}
+
+		public static CultureInfo GetCulture(IAssemblyName name)
+		{
+			byte[] culture = GetProperty(name, ASM_NAME.ASM_NAME_CULTURE);
+			return culture.Length == 0 ? CultureInfo.InvariantCulture : new CultureInfo(Encoding.Unicode.GetString(culture).TrimEnd('\0'));
+		}
+
+		public static byte[] GetPublicKeyToken(IAssemblyName name)
+		{
+			return GetProperty(name, ASM_NAME.ASM_NAME_PUBLIC_KEY_TOKEN);
+		}
+
+		private static byte[] GetProperty(IAssemblyName name, ASM_NAME property)
+		{
+			uint size = 0;
+			name.GetProperty(property, IntPtr.Zero, ref size);
+			var buffer = Marshal.AllocHGlobal((int)size);
+			try
+			{
+				Marshal.ThrowExceptionForHR(name.GetProperty(property, buffer, ref size));
+				var result = new byte[size];
+				Marshal.Copy(buffer, result, 0, (int)size);
+				return result;
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(buffer);
+			}
+		}
 	}
 
 	#endregion

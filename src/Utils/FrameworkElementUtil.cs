@@ -16,7 +16,7 @@ namespace FenraLia.Utils
             }
         }
 
-        public static void GatherPageInfo(List<object> controls, bool back)
+        public static void GatherPageInfo(List<object> controls, bool back = false)
         {
             if (controls == null || controls.Count <= 0)
             {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using FenraLia.Constants;
-using FenraLia.Helpers;
 using FenraLia.RuntimeInfo;
 
 namespace FenraLia.Utils
@@ -71,7 +70,7 @@ namespace FenraLia.Utils
     {
       if (ServerManager == null)
       {
-        RuntimeExceptions.RaiseMessage("Can't create instance of Microsoft.Web.Administration.ServerManager class");
+        RuntimeExceptions.RaiseMessage(null, "Can't create instance of Microsoft.Web.Administration.ServerManager class");
         return null;
       }
 

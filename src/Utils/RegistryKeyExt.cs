@@ -5,7 +5,7 @@ namespace FenraLia.Utils
   /// <summary>
   /// The registry key ext.
   /// </summary>
-  public class RegistryKeyExt
+  public static class RegistryKeyExt
   {
     /// <summary>
     /// The read registry key.
@@ -19,7 +19,7 @@ namespace FenraLia.Utils
     /// <returns>
     /// The <see cref="RegistryKey"/>.
     /// </returns>
-    public static RegistryKey ReadRegistryKey(RegistryKey rootKey, string key)
+    public static RegistryKey ReadRegistryKey(this RegistryKey rootKey, string key)
     {
       // A full path such as "HKEY_LOCAL_MACHINE\SOFTWARE\X" is made relative to rootKey, because
       // OpenSubKey expects a path below the root.

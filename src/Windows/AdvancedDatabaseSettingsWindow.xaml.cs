@@ -3,7 +3,6 @@ using System.Windows;
 
 using FenraLia.Constants;
 using FenraLia.RuntimeInfo;
-using FenraLia.TraceListener;
 using FenraLia.Utils;
 using FenraLia.Core.Tools.ControlTool;
 

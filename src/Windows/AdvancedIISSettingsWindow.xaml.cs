@@ -3,8 +3,6 @@ using System.Windows;
 using FenraLia.RuntimeInfo;
 using FenraLia.Utils;
 using FenraLia.Constants;
-using FenraLia.TraceListener;
-using FenraLia.CoreInfo;
 
 using Microsoft.Web.Administration;
 using FenraLia.Core.Tools.ControlTool;

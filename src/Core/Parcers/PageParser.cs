@@ -121,7 +121,7 @@ namespace FenraLia.Core.Parcers
 			if (Parser.HasAttribute(node, PublicConstants.Value))
 			{
 				text = node.Attributes[PublicConstants.Value].Value;
-				if (Parser.HasAttribute(node, PublicConstants.LocalResourceKey) && Functions.Checkers.NotNullOrEmpty(node.Attributes[PublicConstants.LocalResourceKey].Value))
+				if (Parser.HasAttribute(node, PublicConstants.LocalResourceKey) && Tools.Functions.Checkers.NotNullOrEmpty(node.Attributes[PublicConstants.LocalResourceKey].Value))
 				{
 					string resourceValue = ResourcesUtil.GetResourceValue(node.Attributes[PublicConstants.LocalResourceKey].Value);
 					if (!string.IsNullOrEmpty(resourceValue))

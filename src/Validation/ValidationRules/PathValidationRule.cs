@@ -6,7 +6,6 @@ using System.Windows;
 
 using Microsoft.Win32;
 using System.Globalization;
-using FenraLia.Core.Collections;
 
 namespace FenraLia.Validation.ValidationRules
 {
