@@ -1,0 +1,31 @@
+using System.IO;
+using FenraLia.Utils;
+using Microsoft.Win32;
+using Xunit;
+
+namespace FenraLia.Tests
+{
+  public class OracleUtilTests : TestBase
+  {
+    [Fact]
+    public void ClientsAreReadFromBothRegistryViews()
+    {
+      this.CreateKey(@"SOFTWARE\ORACLE\Client64").SetValue("ORACLE_HOME", @"C:\oracle\client64");
+      this.CreateKey(@"SOFTWARE\Wow6432Node\ORACLE\Client32").SetValue("VERSION", "11.2.0.1");
+
+      Assert.Equal(Path.Combine(@"C:\oracle\client64", "bin"), OracleUtil.GetOracleDllPath("Client64"));
+      Assert.Equal("11.2.0.1", OracleUtil.GetOracleRegistryValue("Client32", "VERSION"));
+      Assert.True(OracleUtil.IsOracle32("Client32"));
+      Assert.False(OracleUtil.IsOracle32("Client64"));
+      Assert.Null(OracleUtil.GetOracleDllPath("Client32"));
+      Assert.Null(OracleUtil.GetOracleRegistryValue("Missing", "VERSION"));
+    }
+
+    public override void Dispose()
+    {
+      Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\ORACLE", false);
+      Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Wow6432Node\ORACLE", false);
+      base.Dispose();
+    }
+  }
+}
