@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Windows.Controls;
 using FenraLia.Core.DependencyObjects;
 
@@ -11,16 +10,6 @@ namespace FenraLia.Controls
   /// </summary>
   public class PasswordBoxDecorator : Decorator
   {
-    public PasswordBoxDecorator()
-    {
-      this.Loaded += this.OnLoaded;
-    }
-
-    private ControlValue ControlValue
-    {
-      get { return this.DataContext as ControlValue; }
-    }
-
     protected override void OnInitialized(EventArgs e)
     {
       base.OnInitialized(e);
@@ -30,27 +19,24 @@ namespace FenraLia.Controls
       }
 
       var passwordBox = this.Child as PasswordBox;
-      if (passwordBox != null)
+      var controlValue = this.DataContext as ControlValue;
+      if (passwordBox == null || controlValue == null)
       {
-        passwordBox.PasswordChanged += this.PasswordBox_PasswordChanged;
+        return;
       }
-    }
 
-    private void OnLoaded(object sender, RoutedEventArgs e)
-    {
-      var passwordBox = this.Child as PasswordBox;
-      if (passwordBox != null && this.ControlValue != null && this.ControlValue.Value != null)
+      // A value already there, or filled in when the page loads, is put into the box.
+      Action showValue = () =>
       {
-        passwordBox.Password = this.ControlValue.Value.ToString();
-      }
-    }
-
-    private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
-    {
-      if (this.ControlValue != null)
-      {
-        this.ControlValue.Value = ((PasswordBox)sender).Password;
-      }
+        string password = controlValue.Value as string ?? string.Empty;
+        if (passwordBox.Password != password)
+        {
+          passwordBox.Password = password;
+        }
+      };
+      showValue();
+      controlValue.PropertyChanged += (sender, args) => showValue();
+      passwordBox.PasswordChanged += (sender, args) => controlValue.Value = passwordBox.Password;
     }
   }
 }

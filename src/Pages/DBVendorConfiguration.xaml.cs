@@ -1,6 +1,7 @@
 namespace FenraLia.Pages
 {
   using System.Windows.Navigation;
+  using FenraLia.Commands;
 
   /// <summary>
   /// Interaction logic for DBVendorConfiguration.xaml
@@ -11,6 +12,8 @@ namespace FenraLia.Pages
     {
       // InitializeComponent builds the database vendor combo box from XAML.
       this.InitializeComponent();
+      // The grid's Advanced button raises the command up to this page, whose fields it gathers.
+      new OpenAdvancedDatabaseSettingsCommand().BindCommand(this);
     }    
   }
 }

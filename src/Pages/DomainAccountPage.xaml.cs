@@ -1,5 +1,9 @@
 namespace FenraLia.Pages {
+  using System.Windows;
+  using System.Windows.Controls;
   using System.Windows.Navigation;
+  using FenraLia.RuntimeInfo;
+  using FenraLia.Utils;
 
   /// <summary>
   /// Interaction logic for DomainAccountPage.xaml
@@ -9,6 +13,15 @@ namespace FenraLia.Pages {
     public DomainAccountPage() {
       // InitializeComponent builds the domain, user and password fields from XAML.
       InitializeComponent();
+    }
+
+    private void ValidateButton_Click(object sender, RoutedEventArgs e) {
+      bool valid = ADUtil.Authenticate(this.domain.Text, this.domainUser.Text, ((PasswordBox)this.PasswName.Child).Password);
+      MessageBox.Show(
+        ResourcesUtil.GetResourceValue(valid ? "DomainAccountValidMessage" : "DomainAccountInvalidMessage"),
+        RuntimeParameters.GetStringParameter("PRODUCTNAME"),
+        MessageBoxButton.OK,
+        valid ? MessageBoxImage.Information : MessageBoxImage.Hand);
     }
   }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Navigation;
+using FenraLia.Commands;
 using FenraLia.Constants;
 using FenraLia.RuntimeInfo;
 using FenraLia.Utils;
@@ -15,6 +16,8 @@ namespace FenraLia.Pages
         public IISConfiguration()
         {
             InitializeComponent();
+            // The Advanced button's command shows its result on this page.
+            new OpenAdvancedIISSettingsCommand().BindCommand(this);
         }
 
         protected override void OnInitialized(EventArgs e)

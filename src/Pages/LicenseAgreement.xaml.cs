@@ -1,5 +1,8 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Navigation;
+using FenraLia.Utils;
 
 namespace FenraLia.Pages
 {
@@ -14,6 +17,17 @@ namespace FenraLia.Pages
         public LicenseAgreement()
         {
             InitializeComponent();
+            // RichTextBox.Document can't be bound, so the shipped agreement is set here.
+            this.document.Document = ((ResourceTextProvider)this.Resources["agreement"]).FlowDocument;
+        }
+
+        private void printButton_Click(object sender, RoutedEventArgs e)
+        {
+            var printDialog = new PrintDialog();
+            if (printDialog.ShowDialog() == true)
+            {
+                printDialog.PrintDocument(((IDocumentPaginatorSource)this.document.Document).DocumentPaginator, this.Title);
+            }
         }
     }
 }

@@ -1,4 +1,7 @@
+using System.Linq;
 using System.Windows.Navigation;
+using FenraLia.RuntimeInfo;
+using FenraLia.Utils;
 
 namespace FenraLia.Pages
 {
@@ -8,11 +11,15 @@ namespace FenraLia.Pages
     public partial class ReadyToInstall : PageFunction<string>
     {
         /// <summary>
-        /// Its XAML names no controls, so this only builds the empty Grid.
+        /// The page is made once the earlier pages' values are stored, so the summary lists them,
+        /// each under the resource text its description names.
         /// </summary>
         public ReadyToInstall()
         {
             InitializeComponent();
+            this.summary.Items = RuntimeParameters.DescriptionTable.ToDictionary(
+                parameter => ResourcesUtil.GetResourceValue(parameter.Key) ?? parameter.Key,
+                parameter => parameter.Value.ToString());
         }
     }
 }

@@ -1,5 +1,7 @@
 namespace FenraLia.Pages {
+  using System.Windows;
   using System.Windows.Controls;
+  using FenraLia.Windows;
 
   /// <summary>
   /// Interaction logic for SQLServerGrid.xaml
@@ -8,6 +10,12 @@ namespace FenraLia.Pages {
     public SQLServerGrid() {
       // InitializeComponent builds the login, server and password controls from XAML.
       InitializeComponent();
+    }
+
+    private void BrowseButton_Click(object sender, RoutedEventArgs e) {
+      var browseWindow = new DatabaseBrowseWindow();
+      browseWindow.SelectedValue += (window, selection) => this.DatabaseName.Value = selection.NewValue;
+      browseWindow.ShowDialog();
     }
   }
 }

@@ -1,5 +1,7 @@
 namespace FenraLia.Pages {
+  using System.Windows;
   using System.Windows.Navigation;
+  using FenraLia.Windows;
 
   /// <summary>
   /// Interaction logic for SelectSQLAccountForSitecorePage.xaml
@@ -10,6 +12,16 @@ namespace FenraLia.Pages {
     {
       // InitializeComponent builds the authentication choices and account fields from XAML.
       this.InitializeComponent();
+    }
+
+    private void browseBtn_Click(object sender, RoutedEventArgs e)
+    {
+      var searchDialog = new SearchAccountDialog();
+      searchDialog.ShowDialog();
+      if (!string.IsNullOrEmpty(searchDialog.DomainUser))
+      {
+        this.accountTextBox.Text = searchDialog.DomainUser;
+      }
     }
   }
 }

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Win32;
 using FenraLia.RuntimeInfo;
@@ -19,6 +21,24 @@ namespace FenraLia.Utils
     private const string OracleRegistryKey = @"SOFTWARE\ORACLE\";
     private const string Oracle32RegistryKey = @"SOFTWARE\Wow6432Node\ORACLE\";
     private const string TestOracleConnectionExe = "TestOracleConnection.exe";
+
+    /// <summary>
+    /// The clients of both registry views that have an ORACLE_HOME.
+    /// </summary>
+    public static List<string> GetOracleClients()
+    {
+      var clients = new List<string>();
+      foreach (var root in new[] { OracleRegistryKey, Oracle32RegistryKey })
+      {
+        var key = Registry.LocalMachine.OpenSubKey(root);
+        if (key != null)
+        {
+          clients.AddRange(key.GetSubKeyNames().Where(client => key.OpenSubKey(client).GetValue("ORACLE_HOME") != null && !clients.Contains(client)));
+        }
+      }
+
+      return clients;
+    }
 
     /// <summary>
     /// Null when the client or the value is not registered.

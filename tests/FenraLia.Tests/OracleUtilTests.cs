@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FenraLia.Utils;
 using Microsoft.Win32;
 using Xunit;
@@ -19,6 +20,17 @@ namespace FenraLia.Tests
       Assert.False(OracleUtil.IsOracle32("Client64"));
       Assert.Null(OracleUtil.GetOracleDllPath("Client32"));
       Assert.Null(OracleUtil.GetOracleRegistryValue("Missing", "VERSION"));
+    }
+
+    [Fact]
+    public void ClientListHoldsTheClientsWithAnOracleHome()
+    {
+      this.CreateKey(@"SOFTWARE\ORACLE\Client64").SetValue("ORACLE_HOME", @"C:\oracle\client64");
+      this.CreateKey(@"SOFTWARE\ORACLE\NoHome").SetValue("VERSION", "11.2.0.1");
+      this.CreateKey(@"SOFTWARE\Wow6432Node\ORACLE\Client32").SetValue("ORACLE_HOME", @"C:\oracle\client32");
+
+      // Mono's registry keeps key names in lower case.
+      Assert.Equal(new[] { "client64", "client32" }, OracleUtil.GetOracleClients().Select(client => client.ToLowerInvariant()));
     }
 
     public override void Dispose()
