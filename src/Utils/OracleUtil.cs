@@ -117,7 +117,7 @@ namespace FenraLia.Utils
       {
         var startInfo = new ProcessStartInfo
         {
-          FileName = Path.Combine(Path.GetDirectoryName(typeof(OracleUtil).Assembly.Location), TestOracleConnectionExe),
+          FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, TestOracleConnectionExe),
           Arguments = string.Format(CultureInfo.InvariantCulture, "\"{0}\" \"{1}\" \"{2}\" {3} \"{4}\"", source, password, tablespace, freeSpace, version),
           UseShellExecute = false,
           CreateNoWindow = true,

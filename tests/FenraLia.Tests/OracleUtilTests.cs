@@ -33,6 +33,12 @@ namespace FenraLia.Tests
       Assert.Equal(new[] { "client64", "client32" }, OracleUtil.GetOracleClients().Select(client => client.ToLowerInvariant()));
     }
 
+    [Fact]
+    public void ThirtyTwoBitTestReportsEveryCheckFailedWhenTheClientCantConnect()
+    {
+      Assert.Equal("000", OracleUtil.RunOracleUtil("localhost:1/none", "secret", "USERS", 100, "2.112.1.0"));
+    }
+
     public override void Dispose()
     {
       Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\ORACLE", false);
