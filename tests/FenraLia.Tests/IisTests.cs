@@ -2,18 +2,12 @@ using FenraLia.Actions;
 using FenraLia.Constants;
 using FenraLia.RuntimeInfo;
 using FenraLia.Utils;
-using Microsoft.Win32;
 using Xunit;
 
 namespace FenraLia.Tests
 {
   public class IisTests : TestBase
   {
-    public IisTests()
-    {
-      this.CreateKey(@"SOFTWARE\Microsoft\InetStp").SetValue("MajorVersion", 7);
-    }
-
     [Fact]
     public void ConfigurationActionFillsTheSiteDefaultsFromIis()
     {
@@ -45,12 +39,6 @@ namespace FenraLia.Tests
       RuntimeParameters.SetParameter(PublicConstants.DefaultInstanceName, "Shop");
       RuntimeParameters.SetParameter(PublicConstants.IisSiteName, "Shop1");
       Assert.Equal("Shop2AppPool", IisUtil.DefaultAppPoolName);
-    }
-
-    public override void Dispose()
-    {
-      Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\InetStp", false);
-      base.Dispose();
     }
   }
 }

@@ -12,8 +12,8 @@ namespace FenraLia.Tests
   public abstract class TestBase : IDisposable
   {
     /// <summary>
-    /// IisUtil reads IIS's sites once a process, so every test sees the same applicationHost.config
-    /// under a windir of its own.
+    /// IisUtil reads IIS's sites once a process, so every test sees the same IIS 7 with the same
+    /// applicationHost.config under a windir of its own.
     /// </summary>
     static TestBase()
     {
@@ -26,6 +26,7 @@ namespace FenraLia.Tests
         "<sites><site name=\"Default Web Site\" id=\"1\" /><site name=\"Shop1\" id=\"5\" /></sites>" +
         "</system.applicationHost></configuration>");
       Environment.SetEnvironmentVariable("windir", windir);
+      Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\InetStp").SetValue("MajorVersion", 7);
     }
 
     protected TestBase()
