@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Windows;
 using FenraLia.Constants;
+using FenraLia.Core.Parcers;
 using FenraLia.Core.TraceListener;
 using FenraLia.RuntimeInfo;
+using FenraLia.Utils;
 
 namespace FenraLia
 {
@@ -19,17 +21,18 @@ namespace FenraLia
 
       // The update flow is chosen when the patch that UpdateInstallationString installs is here.
       string config = File.Exists(Path.Combine(Environment.CurrentDirectory, "patch.msp")) ? "Config/Update.xml" : "Config/Install.xml";
+      // The log file is set before the config is read, so what the start reports is kept.
+      string logFile = PageParser.GetParameter(ResourceTextProvider.GetResourceFileText(config), PublicConstants.LofFile) as string;
+      if (!string.IsNullOrEmpty(logFile))
+      {
+        RuntimeParameters.LogFile = logFile;
+      }
+
       var navigationManager = new NavigationManager.NavigationManager(this.frame.NavigationService, config);
       navigationManager.NextButton = this.nextButton;
       navigationManager.BackButton = this.backButton;
       navigationManager.InstallButton = this.installButton;
       navigationManager.CancelButton = this.cancelButton;
-
-      string logFile = RuntimeParameters.GetStringParameter(PublicConstants.LofFile);
-      if (!string.IsNullOrEmpty(logFile))
-      {
-        RuntimeParameters.LogFile = logFile;
-      }
 
       string historyFile = RuntimeParameters.GetStringParameter(PublicConstants.HistoryFile);
       if (!string.IsNullOrEmpty(historyFile))

@@ -69,8 +69,8 @@ namespace FenraLia.NavigationManager {
       }
       set {
         this.backBtn = value;
-        // Relies on the navigation service, which the constructor assigns first.
-        this.backBtn.IsEnabled = this.navigService.CanGoBack;
+        // Enabled only while the back stack holds a page.
+        this.backBtn.IsEnabled = this.backStack.Count > 0;
         this.backBtn.Click += this.Back_Click;
       }
     }
@@ -116,12 +116,12 @@ namespace FenraLia.NavigationManager {
           FrameworkElementUtil.GatherPageInfo(this.curControls, false);
         }
         FrameworkElement nextPage = this.PageParser.GetNextPage();
-        if (nextPage != null) {
-          // Pushed only when a next page exists, so each Back pops the page that step left.
+        if (nextPage != null && nextPage != currentPage) {
+          // Pushed only when Next reached another page, so each Back pops the page that step left.
           this.backStack.Push(currentPage);
           this.navigService.Navigate(nextPage);
         }
-        this.backBtn.IsEnabled = true;
+        this.backBtn.IsEnabled = this.backStack.Count > 0;
         this.SetNextBtnCaption(this.PageParser.NextCaption);
         // On the finish page Install replaces Next and takes focus.
         if (!this.PageParser.IsFinish) return;
@@ -143,7 +143,7 @@ namespace FenraLia.NavigationManager {
     }
 
     private void Back_Click(object sender, RoutedEventArgs e) {
-      if (this.navigService.CanGoBack) {
+      if (this.backStack.Count > 0) {
         // The stack pop and the parser's GoBack together keep both at the same page.
         FrameworkElement tmpCtrl = this.backStack.Pop();
         this.navigService.Navigate(tmpCtrl);
@@ -152,7 +152,7 @@ namespace FenraLia.NavigationManager {
         // True marks a backward gather, unlike the forward calls.
         if (currentPage != null) FrameworkElementUtil.GatherPageInfo(this.curControls, true);
         this.ResetNextBtnCaption();
-        this.backBtn.IsEnabled = this.navigService.CanGoBack;
+        this.backBtn.IsEnabled = this.backStack.Count > 0;
         SetUIControlVisibility(this.installBtn, Visibility.Hidden);
         SetUIControlVisibility(this.nextBtn, Visibility.Visible);
       }
@@ -178,6 +178,8 @@ namespace FenraLia.NavigationManager {
         FrameworkElementUtil.FillFieldsNextPage(this.curControls, RuntimeParameters.ParametersTable);
         // Runs after pre-fill so restored values count towards enabling Next.
         ValidationUtil.Validate(this.curControls, this.nextBtn);
+        // Install, shown on a finish page, follows the same rules.
+        ValidationUtil.Validate(this.curControls, this.installBtn);
       }
     }
 
