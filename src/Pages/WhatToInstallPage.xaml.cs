@@ -13,7 +13,7 @@ namespace FenraLia.Pages
     {     
       // InitializeComponent builds the list of install mode items from XAML.
       InitializeComponent();
-      // Each item's Tag holds its mode's ControlValue, "1" for the chosen mode and "0" for the
+      // Each item's Tag holds its mode's ControlValue, "1" for the chosen mode and empty for the
       // others; the selection follows them when they are filled back.
       foreach (ListBoxItem item in this.listBox.Items)
       {
@@ -27,7 +27,7 @@ namespace FenraLia.Pages
     {
       foreach (ListBoxItem item in this.listBox.Items.Cast<ListBoxItem>().Where(item => item.IsSelected || e.RemovedItems.Contains(item)))
       {
-        ((ControlValue)item.Tag).Value = item.IsSelected ? "1" : "0";
+        ((ControlValue)item.Tag).Value = item.IsSelected ? "1" : string.Empty;
       }
     }
   }

@@ -16,6 +16,8 @@ namespace FenraLia.Windows
     {
       this.InitializeComponent();
       this.Title = RuntimeParameters.GetStringParameter("mainWindow.Title");
+      // The connection is tested unless it was turned off.
+      this.VerifyConnectionCheckBox.IsChecked = RuntimeParameters.GetBoolParameter(PublicConstants.TestConnection) != false;
 
       // The grid's Initialized handler fires inside InitializeComponent, before this assignment,
       // and builds the list through the lazy Controls property.

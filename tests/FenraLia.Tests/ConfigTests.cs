@@ -1,11 +1,15 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Resources;
 using System.Text.RegularExpressions;
 using System.Xml;
+using FenraLia.Actions;
 using FenraLia.Constants;
 using FenraLia.Core.Intefaces;
+using FenraLia.RuntimeInfo;
+using FenraLia.Utils;
 using Xunit;
 
 namespace FenraLia.Tests
@@ -13,7 +17,7 @@ namespace FenraLia.Tests
   /// <summary>
   /// Reads the page configs as the program ships them, in its WPF resources.
   /// </summary>
-  public class ConfigTests
+  public class ConfigTests : TestBase
   {
     private static readonly ResourceManager PackagedResources = new ResourceManager("FenraLia.g", typeof(PublicConstants).Assembly);
 
@@ -81,6 +85,37 @@ namespace FenraLia.Tests
           Assert.Contains(term.Value.Trim('[', ']').Split('!', '=')[0], known);
         }
       }
+    }
+
+    [Fact]
+    public void ClientOnlySqlServerTestsTheInstallCredentialsBeforeTheyAreRemoved()
+    {
+      RuntimeParameters.SetParameter(PublicConstants.DatabaseType, "mssql");
+      RuntimeParameters.SetParameter(PublicConstants.ClientOnlyMode, "1");
+      RuntimeParameters.SetParameter(PublicConstants.SqlServer, "nohost.invalid");
+      RuntimeParameters.SetParameter(PublicConstants.SqlServerUser, "sa");
+      RuntimeParameters.SetParameter(PublicConstants.SqlServerPassword, "secret");
+
+      foreach (XmlElement action in Load("config/install.xml").SelectNodes("//Page[@ID='DBVendor']/Action"))
+      {
+        var type = typeof(IAction).Assembly.GetType(action.GetAttribute("ActionType"));
+        if (type != typeof(DatabaseTestConnectionAction))
+        {
+          Assert.True(((IAction)System.Activator.CreateInstance(type)).Perform());
+          continue;
+        }
+
+        // SqlTestConnection names MessageBox, which Mono can't load, so the connection it builds
+        // is built and tried here the way it builds and tries it.
+        var build = type.GetMethod("GetSqlConnectionString", BindingFlags.NonPublic | BindingFlags.Static);
+        var connection = (string)build.Invoke(null, new object[] { PublicConstants.SqlServer, PublicConstants.SqlServerUser, PublicConstants.SqlServerPassword });
+        Assert.False(string.IsNullOrEmpty(connection), "Connection string is empty");
+        var result = SQLUtil.TestSqlServerConnection(connection, RuntimeParameters.GetStringParameter(PublicConstants.SqlServerConfigUser), true, false);
+        Assert.Equal(-1, result.ErrorCode);
+        Assert.False(string.IsNullOrEmpty(result.ErrorMessage));
+      }
+
+      Assert.Null(RuntimeParameters.GetStringParameter(PublicConstants.SqlServerUser));
     }
 
     [Fact]

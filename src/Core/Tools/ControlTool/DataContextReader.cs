@@ -44,7 +44,8 @@ namespace FenraLia.Core.Tools.ControlTool
 
         RuntimeParameters.AddParameter(new RuntimeParameter(key, propertyValue, description, isCommandLine));
 
-        if (ControlValue.GetSaveHistory(control))
+        // An empty value, such as a field not filled yet, is not written to the history.
+        if (ControlValue.GetSaveHistory(control) && !string.IsNullOrEmpty(propertyValue as string))
         {
           // Returns false without saving when the history file is missing or not well-formed XML.
           DataFile.DataFile.WriteHistory(RuntimeParameters.HistoryFile, key, propertyValue.ToString());
