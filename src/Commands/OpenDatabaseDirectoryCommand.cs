@@ -84,7 +84,8 @@ namespace FenraLia.Commands
         // Compares the parent of the old text, case-insensitively, with the choice. For example,
         // old text "C:\Db\Files" gives "C:\Db". If they differ, the stored MDF and LDF folders are
         // removed.
-        var oldPath = Path.GetDirectoryName(textBox.Text);
+        // An empty box has no old folder.
+        var oldPath = string.IsNullOrEmpty(textBox.Text) ? null : Path.GetDirectoryName(textBox.Text);
 
         if (!string.IsNullOrEmpty(oldPath) && oldPath.ToLower() != folderBrowser.SelectedPath.ToLower())
         {

@@ -1,4 +1,5 @@
 namespace FenraLia.Pages {
+  using System;
   using System.Windows;
   using System.Windows.Controls;
   using System.Windows.Navigation;
@@ -16,7 +17,14 @@ namespace FenraLia.Pages {
     }
 
     private void ValidateButton_Click(object sender, RoutedEventArgs e) {
-      bool valid = ADUtil.Authenticate(this.domain.Text, this.domainUser.Text, ((PasswordBox)this.PasswName.Child).Password);
+      bool valid = false;
+      try {
+        valid = ADUtil.Authenticate(this.domain.Text, this.domainUser.Text, ((PasswordBox)this.PasswName.Child).Password);
+      }
+      catch (Exception ex) {
+        // A misspelt or unreachable domain fails to bind; the account counts as invalid.
+        RuntimeExceptions.RaiseException(this, ex);
+      }
       MessageBox.Show(
         ResourcesUtil.GetResourceValue(valid ? "DomainAccountValidMessage" : "DomainAccountInvalidMessage"),
         RuntimeParameters.GetStringParameter("PRODUCTNAME"),

@@ -18,6 +18,10 @@ namespace FenraLia.Pages
             InitializeComponent();
             // The Advanced button's command shows its result on this page.
             new OpenAdvancedIISSettingsCommand().BindCommand(this);
+            if (RuntimeParametersHelper.HasIisControlInfo)
+            {
+                this.advancedIisSettings.Items = RuntimeParametersHelper.GetIISConfigurationInfo();
+            }
         }
 
         protected override void OnInitialized(EventArgs e)

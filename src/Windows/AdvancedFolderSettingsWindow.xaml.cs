@@ -37,6 +37,17 @@ namespace FenraLia.Windows
         this.Close();
     }
 
+    private void databaseFolderTextBox_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+    {
+      // A new database folder takes the MDF and LDF folders with it; the folders filled in on
+      // opening, before the window is loaded, stay.
+      if (this.IsLoaded)
+      {
+        this.mdfTextBox.Text = this.databaseFolderTextBox.Text + @"\MDF";
+        this.ldfTextBox.Text = this.databaseFolderTextBox.Text + @"\LDF";
+      }
+    }
+
     protected List<object> Controls
     {
       get
