@@ -17,7 +17,9 @@ namespace FenraLia.Pages
         public ReadyToInstall()
         {
             InitializeComponent();
-            this.summary.Items = RuntimeParameters.DescriptionTable.ToDictionary(
+            this.firstColumn.Header = ResourcesUtil.GetResourceValue("ReadyToInstall_GridFirstColumnHeader");
+            this.secondColumn.Header = ResourcesUtil.GetResourceValue("ReadyToInstall_GridSecondColumnHeader");
+            this.summary.ItemsSource = RuntimeParameters.DescriptionTable.ToDictionary(
                 parameter => ResourcesUtil.GetResourceValue(parameter.Key) ?? parameter.Key,
                 parameter => parameter.Value.ToString());
         }
