@@ -13,7 +13,7 @@ namespace FenraLia.Utils
     /// <summary>The get version function.</summary>
     /// <param name="osvi">The osvi.</param>
     /// <returns>The <see cref="bool" />.</returns>
-    [DllImport("kernel32.dll", EntryPoint = "GetVersion")]
+    [DllImport("kernel32.dll", EntryPoint = "GetVersionEx")]
     public static extern bool GetVersionAdv([In, Out] OSVersionInfo osvi);
 
     /// <summary>The get version ex.</summary>

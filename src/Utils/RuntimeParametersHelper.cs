@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using FenraLia.Constants;
@@ -84,7 +85,7 @@ namespace FenraLia.Utils
 
         // The database folder is shown when the MDF folder sits directly inside it, and it is
         // always shown for Oracle. The type comparison ignores case.
-        if (AreRelative(databaseFolder, mdfFolder) || databaseType.ToLower() == PublicConstants.Oracle.ToLower())
+        if (AreRelative(databaseFolder, mdfFolder) || string.Equals(databaseType, PublicConstants.Oracle, StringComparison.OrdinalIgnoreCase))
         {
           // display dtabase folder if there is relative path for mdf files 
           // or if is setup Oracle database and mdf files folder is empty

@@ -21,6 +21,7 @@ namespace FenraLia.Utils
 
     private const string sqlRegistryKey = @"SOFTWARE\Microsoft\Microsoft SQL Server";
     private const string sqlRegistryKey6432 = @"SOFTWARE\Wow6432Node\Microsoft\Microsoft SQL Server";
+    private const string defaultInstanceName = "MSSQLSERVER";
 
     #endregion
 
@@ -46,8 +47,8 @@ namespace FenraLia.Utils
     public static string[] GetInstalledInstances()
     {
       // Reads InstalledInstances under both the native and the Wow6432Node keys, and keeps those
-      // with a subkey and a running service. Each is then prefixed with "(local)\". A name found
-      // under both keys is listed twice.
+      // with a subkey and a running service. Each is then prefixed with "(local)\", and the
+      // default instance becomes "(local)". A name found under both keys is listed twice.
       List<string> result = new List<string>();
       RegistryKey key = Microsoft.Win32.Registry.LocalMachine.ReadRegistryKey(sqlRegistryKey);
       if (key != null)
@@ -57,6 +58,7 @@ namespace FenraLia.Utils
         {
           result.AddRange(names);
         }
+        key.Close();
       }
       key = Registry.LocalMachine.OpenSubKey(sqlRegistryKey6432, RegistryKeyPermissionCheck.ReadSubTree);
 
@@ -67,6 +69,7 @@ namespace FenraLia.Utils
         {
           result.AddRange(names);
         }
+        key.Close();
       }
       AddLocalPrefix(result);
       return result.ToArray();
@@ -74,11 +77,13 @@ namespace FenraLia.Utils
 
     public static bool IsInstanceStarted(string name)
     {
-      // A named instance runs as the service "MSSQL$<name>". It counts only while that service is
-      // Running, and the name is matched ignoring case.
+      // A named instance runs as the service "MSSQL$<name>", the default instance as
+      // "MSSQLSERVER". It counts only while that service is Running, and the name is matched
+      // ignoring case.
+      string serviceName = string.Equals(name, defaultInstanceName, StringComparison.OrdinalIgnoreCase) ? name : "MSSQL$" + name;
       ServiceController[] controllers = ServiceController.GetServices();
       return controllers.Any(controller =>
-        controller.ServiceName.Equals("MSSQL$" + name, StringComparison.CurrentCultureIgnoreCase) && controller.Status == ServiceControllerStatus.Running);
+        controller.ServiceName.Equals(serviceName, StringComparison.CurrentCultureIgnoreCase) && controller.Status == ServiceControllerStatus.Running);
 
     }
     /// <summary>
@@ -112,7 +117,7 @@ namespace FenraLia.Utils
         var version = r["Version"].ToString();
         Version actualversion = string.IsNullOrEmpty(version) ? new Version() : new Version(version);
         // Skips an entry already in the list, and any below the supported version.
-        if (result.All(x => x.ToLower() != val) && actualversion >= GetSupportedSqlServerVersion())
+        if (result.All(x => x.ToLower() != val.ToLower()) && actualversion >= GetSupportedSqlServerVersion())
         {
           result.Add(val);
         }
@@ -129,7 +134,7 @@ namespace FenraLia.Utils
     {
       var major = RuntimeInfo.RuntimeParameters.GetIntParameter(@"SC_SQLSERVER_VERSION") ?? 0;
       var minor = RuntimeInfo.RuntimeParameters.GetIntParameter(@"SC_SQLSERVER_VERSION_MINOR") ?? 0;
-      var build = RuntimeInfo.RuntimeParameters.GetIntParameter(@"SC_SQLSERVER_VERSION_BUILD") ?? -1; 
+      var build = RuntimeInfo.RuntimeParameters.GetIntParameter(@"SC_SQLSERVER_VERSION_BUILD") ?? 0;
 
       return new Version(major, minor, build);
     }
@@ -157,6 +162,7 @@ namespace FenraLia.Utils
           {
             if (!String.IsNullOrEmpty(reader[0].ToString()))
             {
+              reader.Close();
               return true;
             }
           }
@@ -183,9 +189,7 @@ namespace FenraLia.Utils
       // Uses SQL Server authentication with a 10-second connect timeout. Returns null after
       // reporting the exception when Open fails. The caller owns the returned open connection and
       // must close it.
-      var connectionString = "user id=" + userName + ";password=" + password + ";server=" + server + ";connection timeout=10";
-
-      SqlConnection sqlConnection = new SqlConnection(connectionString);
+      SqlConnection sqlConnection = new SqlConnection(GetConnectionString(server, userName, password));
       try
       {
         sqlConnection.Open();
@@ -251,7 +255,7 @@ namespace FenraLia.Utils
     {
       // Builds the same SQL-login string as GetSqlServerConnection; this overload only checks that
       // it opens.
-      return TestSqlServerConnection("user id=" + userName + ";password=" + password + ";server=" + server + ";connection timeout=10"); 
+      return TestSqlServerConnection(GetConnectionString(server, userName, password));
     }
 
     /// <summary>
@@ -263,7 +267,7 @@ namespace FenraLia.Utils
     /// <param name="verifyUserIsSysadmin">The verify user is sysadmin param.</param>
     public static SqlConnectionResult TestSqlServerConnection(string server, string userName, string password, bool verifyUserIsSysadmin)
     {
-      return TestSqlServerConnection("user id=" + userName + ";password=" + password + ";server=" + server + ";connection timeout=10", userName, verifyUserIsSysadmin, false);
+      return TestSqlServerConnection(GetConnectionString(server, userName, password), userName, verifyUserIsSysadmin, false);
     }
 
     /// <summary>
@@ -320,6 +324,7 @@ namespace FenraLia.Utils
       }
       catch (Exception ex)
       {
+        connection.Close();
         result = -1;
         message = ex.Message;
         RuntimeInfo.RuntimeExceptions.RaiseException(null, ex);
@@ -362,9 +367,23 @@ namespace FenraLia.Utils
       for (int i = 0; i < values.Count; i++)
       {
         // The registry holds bare instance names. The prefix gives the "(local)\NAME" form used as
-        // a server name.
-        values[i] = "(local)\\" + values[i];
+        // a server name; the default instance is plain "(local)".
+        values[i] = string.Equals(values[i], defaultInstanceName, StringComparison.OrdinalIgnoreCase) ? "(local)" : "(local)\\" + values[i];
       }      
+    }
+
+    /// <summary>
+    /// A SQL Server login with a 10-second connect timeout. The builder quotes a value that holds a
+    /// separator, such as a password with ';'.
+    /// </summary>
+    private static string GetConnectionString(string server, string userName, string password)
+    {
+      SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+      builder.UserID = userName ?? string.Empty;
+      builder.Password = password ?? string.Empty;
+      builder.DataSource = server ?? string.Empty;
+      builder.ConnectTimeout = 10;
+      return builder.ConnectionString;
     }
 
     private static string[] ReadInstalledInstances(RegistryKey rootKey)

@@ -71,6 +71,8 @@ namespace FenraLia.Tests
       RuntimeParameters.SetParameter("SC_SQLSERVER_VERSION_MINOR", "50");
       RuntimeParameters.SetParameter("SC_SQLSERVER_VERSION_BUILD", "1600");
       Assert.Equal(new System.Version(10, 50, 1600), SQLUtil.GetSupportedSqlServerVersion());
+      RuntimeParameters.SetParameter("SC_SQLSERVER_VERSION_BUILD", null);
+      Assert.Equal(new System.Version(10, 50, 0), SQLUtil.GetSupportedSqlServerVersion());
     }
 
     [Fact]
@@ -85,6 +87,10 @@ namespace FenraLia.Tests
 
       Assert.Equal(-1, result.ErrorCode);
       Assert.False(string.IsNullOrEmpty(result.ErrorMessage));
+
+      // A password holding a separator is quoted, so the attempt still reaches the server.
+      result = SQLUtil.TestSqlServerConnection("localhost," + port, "sa", "pa;ss");
+      Assert.Equal(-1, result.ErrorCode);
     }
 
     public override void Dispose()

@@ -48,6 +48,11 @@ namespace FenraLia.Tests
       Assert.Equal("Pool1", iis[ResourcesUtil.GetResourceValue("ApplicationPoolNameText")]);
       Assert.Equal("8080", iis[ResourcesUtil.GetResourceValue("WebSitePortText")]);
       Assert.Equal(2, iis.Count);
+
+      // Without a database type, a database folder that doesn't hold the MDF folder isn't shown.
+      RuntimeParameters.RemoveParameter(PublicConstants.DatabaseType);
+      RuntimeParameters.SetParameter(PublicConstants.MdfFilesFolder, "/disk/MDF");
+      Assert.False(RuntimeParametersHelper.GetFoldersInfo().ContainsKey(ResourcesUtil.GetResourceValue("AdvancedFolderWindowDatabaseText")));
     }
   }
 }
