@@ -21,7 +21,7 @@ namespace FenraLia.TestOracleConnection
       try
       {
         Assembly assembly = ReflectionUtil.LoadAssembly(PublicConstants.OracleDataAccessAssemblyName, args[4]);
-        object connection = assembly == null ? null : OracleUtil.GetOracleConnection(assembly, "User Id=SYSTEM;Password=" + args[1] + ";Data Source=" + args[0] + ";Connection Timeout=10");
+        object connection = assembly == null ? null : OracleUtil.GetOracleConnection(assembly, OracleUtil.GetSystemConnectionString(args[0], args[1]));
         if (connection != null)
         {
           flags[0] = '1';

@@ -35,12 +35,14 @@ namespace FenraLia.Actions
 
     private bool CheckAspRegistered()
     {
-      var key = RegistryKeyExt.ReadRegistryKey(Registry.LocalMachine, PublicConstants.AspNetRegistryPath);
-      // A missing key, or one with no subkeys, counts as not registered. Otherwise any subkey name
-      // matching the ASP.NET 4 pattern is enough.
-      if (key != null && key.SubKeyCount > 0)
+      using (var key = RegistryKeyExt.ReadRegistryKey(Registry.LocalMachine, PublicConstants.AspNetRegistryPath))
       {
-        return key.GetSubKeyNames().Any(value => Regex.IsMatch(value, PublicConstants.AspNet4RegularExpression));
+        // A missing key, or one with no subkeys, counts as not registered. Otherwise any subkey
+        // name matching the ASP.NET 4 pattern is enough.
+        if (key != null && key.SubKeyCount > 0)
+        {
+          return key.GetSubKeyNames().Any(value => Regex.IsMatch(value, PublicConstants.AspNet4RegularExpression));
+        }
       }
 
       return false;

@@ -241,7 +241,7 @@ namespace FenraLia.Actions
         Assembly assembly = ReflectionUtil.LoadAssembly(PublicConstants.OracleDataAccessAssemblyName, assemblyVersion);
         if (assembly != null)
         {
-          string connectionString = "User Id=SYSTEM;Password=" + systemPassword + ";Data Source=" + source + ";Connection Timeout=10";
+          string connectionString = OracleUtil.GetSystemConnectionString(source, systemPassword);
 
           object connection = OracleUtil.GetOracleConnection(assembly, connectionString);
           if (connection == null)

@@ -29,11 +29,11 @@ namespace FenraLia.Actions
       }
 
       // Database-only mode has no data folder, and the install location is redirected to the
-      // database folder.
+      // database folder when one is set.
       if (IsMode(PublicConstants.DatabaseOnlyMode))
       {
         RuntimeParameters.RemoveParameter(dataFolder);
-        RuntimeParameters.UpdateParameterValue(PublicConstants.Installlocation, databaseFolder.Value, string.Empty);
+        RuntimeParameters.UpdateParameterValue(PublicConstants.Installlocation, databaseFolder != null ? databaseFolder.Value : installlocation.Value, string.Empty);
       }
       else
       {

@@ -83,7 +83,7 @@ namespace FenraLia.Actions
 
         if (string.Compare(element.Value.ToString(), "system", true) == 0)
         {
-          return Environment.MachineName + "LocalSystem";
+          return Environment.MachineName + "\\LocalSystem";
         }
 
         return element.Value.ToString();

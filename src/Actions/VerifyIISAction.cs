@@ -53,9 +53,11 @@ namespace FenraLia.Actions
     {
       try
       {
-        var w3Svc = new ServiceController("W3SVC");
-        // Any status other than Stopped, including paused or pending, counts as started.
-        return w3Svc.Status != ServiceControllerStatus.Stopped;
+        using (var w3Svc = new ServiceController("W3SVC"))
+        {
+          // Any status other than Stopped, including paused or pending, counts as started.
+          return w3Svc.Status != ServiceControllerStatus.Stopped;
+        }
       }
       catch (Exception ex)
       {

@@ -33,11 +33,12 @@ namespace FenraLia.Actions
     /// </summary>
     private static bool CheckWebClientInstalled()
     {
-      RegistryKey key = RegistryKeyExt.ReadRegistryKey(Registry.LocalMachine, @"SYSTEM\CurrentControlSet\Services\WebClient");
-
-      if (key != null && key.GetValue("Start") != null)
+      using (RegistryKey key = RegistryKeyExt.ReadRegistryKey(Registry.LocalMachine, @"SYSTEM\CurrentControlSet\Services\WebClient"))
       {
-        return true;
+        if (key != null && key.GetValue("Start") != null)
+        {
+          return true;
+        }
       }
 
       return false;

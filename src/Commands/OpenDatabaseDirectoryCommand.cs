@@ -62,11 +62,11 @@ namespace FenraLia.Commands
 
       string path = textBlock != null ? textBlock.Text : textBox.Text;
 
-      // A rooted path that does not exist is cut back to its last separator, so "C:\Data\New"
+      // A rooted path that does not exist is cut back to its parent folder, so "C:\Data\New"
       // opens at "C:\Data". Only one level is removed.
       if (path != null && !Directory.Exists(path) && Path.IsPathRooted(path))
       {
-        path = path.Remove(path.LastIndexOf(Path.DirectorySeparatorChar));
+        path = Path.GetDirectoryName(path);
       }
 
       if (!string.IsNullOrEmpty(path) && Path.IsPathRooted(path))

@@ -191,7 +191,7 @@ namespace FenraLia.Constants
     /// <summary>
     /// Specifies IIS site ID,
     /// </summary>
-    public static readonly string IisSiteID = " SC_IISSITE_ID";
+    public static readonly string IisSiteID = "SC_IISSITE_ID";
 
     #endregion
 

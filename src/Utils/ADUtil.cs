@@ -30,7 +30,7 @@ namespace FenraLia.Utils
         {
             get
             {
-                return GetUserDomainName();
+                return GetUserDomainName() + @"\" + Environment.UserName;
             }
         }
 

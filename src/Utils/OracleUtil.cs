@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -63,6 +64,20 @@ namespace FenraLia.Utils
     {
       return Registry.LocalMachine.OpenSubKey(OracleRegistryKey + client) == null
              && Registry.LocalMachine.OpenSubKey(Oracle32RegistryKey + client) != null;
+    }
+
+    /// <summary>
+    /// SYSTEM's connection string to the source, with a 10-second timeout. The builder quotes a
+    /// value that holds a separator, such as a password with ';'.
+    /// </summary>
+    public static string GetSystemConnectionString(string source, string systemPassword)
+    {
+      var builder = new DbConnectionStringBuilder();
+      builder["User Id"] = "SYSTEM";
+      builder["Password"] = systemPassword;
+      builder["Data Source"] = source;
+      builder["Connection Timeout"] = 10;
+      return builder.ConnectionString;
     }
 
     /// <summary>

@@ -20,13 +20,14 @@ namespace FenraLia.Windows
 
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
-            this.Close();
+            // Closes the dialog and makes ShowDialog return true.
+            this.DialogResult = true;
         }
 
 
         /// <summary>
-        /// User and Password follow the fields on every edit. Both buttons only close the dialog,
-        /// so the values are kept after Cancel too.
+        /// User and Password follow the fields on every edit and are kept after Cancel too; only
+        /// OK makes ShowDialog return true.
         /// </summary>
         public string User { get; set; }
 

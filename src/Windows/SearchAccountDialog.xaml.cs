@@ -153,11 +153,12 @@ namespace FenraLia.Windows
 
         private void SaveSelectedUser()
         {
-            // The current-user option stores Environment.UserDomainName. Otherwise the selected
-            // row's AccountName is used, and with no selection DomainUser keeps its earlier value.
+            // The current-user option stores the current account as DOMAIN\user. Otherwise the
+            // selected row's AccountName is used, and with no selection DomainUser keeps its
+            // earlier value.
             if (this.useCurDomainUser.IsChecked.Value)
             {
-                this.DomainUser = Environment.UserDomainName;
+                this.DomainUser = ADUtil.CurrentDomainUser;
             }
             else
             {
@@ -173,10 +174,9 @@ namespace FenraLia.Windows
         private void fillCredBtn_Click(object sender, RoutedEventArgs e)
         {
             DomainsCredentialsDialog domainCredential = new DomainsCredentialsDialog();
-            domainCredential.ShowDialog();
-            // Search is enabled only when both fields were filled. An empty or cancelled dialog
-            // keeps the earlier credentials and button state.
-            if (!string.IsNullOrEmpty(domainCredential.User) && !string.IsNullOrEmpty(domainCredential.Password))
+            // Search is enabled only when both fields were filled and OK was pressed. An empty or
+            // cancelled dialog keeps the earlier credentials and button state.
+            if (domainCredential.ShowDialog() == true && !string.IsNullOrEmpty(domainCredential.User) && !string.IsNullOrEmpty(domainCredential.Password))
             {
                 this.userName = domainCredential.User;
                 this.password = domainCredential.Password;

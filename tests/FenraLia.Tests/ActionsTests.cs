@@ -85,6 +85,13 @@ namespace FenraLia.Tests
       Assert.Null(Get(PublicConstants.DataFolder));
       Assert.Equal(Path.Combine("/db", "MDF"), Get(PublicConstants.MdfFilesFolder));
 
+      // Without a database folder, the install folder stays and the database folder lies under it.
+      RuntimeParameters.ParametersTable.Clear();
+      Set(PublicConstants.DatabaseOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site");
+      Assert.True(new DestinationFoldersAction().Perform());
+      Assert.Equal("/site", Get(PublicConstants.Installlocation));
+      Assert.Equal(Path.Combine("/site", "Databases"), Get(PublicConstants.DatabaseFolder));
+
       RuntimeParameters.ParametersTable.Clear();
       Set(PublicConstants.ClientOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site",
           PublicConstants.DatabaseFolder, "/db", PublicConstants.MdfFilesFolder, "/db/MDF");

@@ -19,7 +19,7 @@ namespace FenraLia.Tests
       Assert.Equal("1", RuntimeParameters.GetStringParameter(PublicConstants.IntegratedPipelineMode));
       Assert.Equal("Web1", RuntimeParameters.GetStringParameter(PublicConstants.IisSiteHeader));
       Assert.Equal("80", RuntimeParameters.GetStringParameter(PublicConstants.IisSitePort));
-      Assert.Equal("6", RuntimeParameters.GetStringParameter(PublicConstants.IisSiteID));
+      Assert.Equal("6", RuntimeParameters.GetStringParameter("SC_IISSITE_ID"));
     }
 
     [Fact]

@@ -52,12 +52,14 @@ namespace FenraLia.Validation.ValidationRules
                         // No names to test means no conflict.
                         if (dbNames == null || dbNames.Count == 0)
                         {
+                            connection.Close();
                             return new ValidationResult(true, this.ErrorText);
                         }
 
                         // One existing database is enough to fail the prefix.
                         if (dbNames.Any((dbName) => SQLUtil.DatabaseExists(connection, dbName)))
                         {
+                            connection.Close();
                             return new ValidationResult(false, this.ErrorText);
                         }
 

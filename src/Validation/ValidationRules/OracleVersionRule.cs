@@ -16,10 +16,7 @@ namespace FenraLia.Validation.ValidationRules
                 string oracleVersion = OracleUtil.GetOracleRegistryValue(value.ToString(), "VERSION");
                 if (!string.IsNullOrEmpty(oracleVersion))
                 {
-                    if (oracleVersion.Length > requiredVersion.Length)
-                    {
-                        return new ValidationResult(String.Compare(requiredVersion, oracleVersion.Substring(0, requiredVersion.Length), true) == 0, this.ErrorText);
-                    }
+                    return new ValidationResult(oracleVersion.StartsWith(requiredVersion, StringComparison.OrdinalIgnoreCase), this.ErrorText);
                 }
             }
             return new ValidationResult(true, this.ErrorText);
