@@ -125,7 +125,7 @@ namespace FenraLia.RuntimeInfo
             {
                 return;
             }
-            else if (value == null || string.IsNullOrEmpty(value as string))
+            else if (value == null || string.Empty.Equals(value))
             {
                 RemoveParameter(key);
             }

@@ -21,6 +21,10 @@ namespace FenraLia.Tests
       RuntimeParameters.SetParameter("SC_KEY", "three");
       RuntimeParameters.SetParameter("SC_KEY", null);
       Assert.Empty(RuntimeParameters.ParametersTable);
+
+      // A value that isn't a string is kept as it is.
+      RuntimeParameters.SetParameter("SC_COUNT", 3);
+      Assert.Equal(3, RuntimeParameters.GetIntParameter("SC_COUNT"));
     }
 
     [Fact]

@@ -69,7 +69,7 @@ namespace FenraLia.Core.Parcers
             {
                 return CombineParameters("/i",
                                   EncloseWithQuotes(GetSelectedInstance()),
-                                  EncloseWithQuotes(Environment.CurrentDirectory + @"\patch.msp"),
+                                  "PATCH=" + EncloseWithQuotes(Environment.CurrentDirectory + @"\patch.msp"),
                                   "REINSTALLMODE=dmus",
                                   "/l*+v" + EncloseWithQuotes(RuntimeParameters.LogFile)
                     );

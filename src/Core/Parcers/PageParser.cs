@@ -389,11 +389,11 @@ namespace FenraLia.Core.Parcers
 					xmlNode = (condition.SelectSingleNode("./Condition." + text) ?? condition.SelectSingleNode("./@" + text));
 					if (text == "Method" && xmlNode != null)
 					{
-						XmlNode xmlNode2 = xmlNode.SelectSingleNode("./Condition." + text + "/Method.Name") ?? xmlNode.SelectSingleNode("./Condition." + text + "/@Name");
+						XmlNode xmlNode2 = condition.SelectSingleNode("./Condition." + text + "/Method.Name") ?? condition.SelectSingleNode("./Condition." + text + "/@Name");
 						dictionary.Add(text, (xmlNode2 != null) ? xmlNode2.InnerText.Trim() : null);
 						if (xmlNode2 != null)
 						{
-							XmlNodeList xmlNodeList = xmlNode.SelectNodes("./Condition." + text + "/Method.Param");
+							XmlNodeList xmlNodeList = condition.SelectNodes("./Condition." + text + "/Method.Param");
 							if (xmlNodeList != null && xmlNodeList.Count > 0)
 							{
 								List<string> list = new List<string>();
@@ -762,8 +762,8 @@ namespace FenraLia.Core.Parcers
 
 		private static bool CompareConditions(string nodeCondition, string compCondition)
 		{
-			// Both values are |-separated lists, compared case-insensitively. A node with fewer
-			// segments than the page condition never matches.
+			// Both values are |-separated lists, compared case-insensitively. Every segment of the
+			// page condition must be among the node's, so a node with fewer segments never matches.
 			List<string> list = new List<string>(nodeCondition.Split(new char[]
 			{
 				'|'
@@ -781,7 +781,10 @@ namespace FenraLia.Core.Parcers
 				while (enumerator.MoveNext())
 				{
 					string value = enumerator.Current;
-					return list.Count(x => string.Compare(x, value, true) == 0) > 0;
+					if (list.Count(x => string.Compare(x, value, true) == 0) == 0)
+					{
+						return false;
+					}
 				}
 			}
 			return true;
@@ -825,7 +828,7 @@ namespace FenraLia.Core.Parcers
 				if (!string.IsNullOrEmpty(value) && !string.IsNullOrEmpty(value2))
 				{
 					object obj = Parser.CreateInstance(value, value2);
-					MethodInfo method = obj.GetType().GetMethod("Perform");
+					MethodInfo method = obj != null ? obj.GetType().GetMethod("Perform") : null;
 					if (method != null)
 					{
 						// ContinueOnError defaults to true, so a failed action still lets the

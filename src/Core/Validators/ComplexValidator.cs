@@ -128,10 +128,10 @@ namespace FenraLia.Core.Validators
         {
           element.IsEnabledChanged += Control_IsEnabledChanged;
         } 
-        else
+        else if (control.ValidationRules != null)
         {
-          // The rule collection is consulted only when the single ValidationRule is not an
-          // IValidationRule with EnableChange.
+          // The rule collection, when there is one, is consulted only when the single
+          // ValidationRule is not an IValidationRule with EnableChange.
           ValidationRuleCollection collection = control.ValidationRules;
           Intefaces.IValidationRule rule;
           foreach (ValidationRule validationRule in collection.Rules)

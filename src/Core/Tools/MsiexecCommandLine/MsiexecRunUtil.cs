@@ -46,6 +46,10 @@ namespace FenraLia.Core.Tools.MsiexecCommandLine
           process.Kill();
         }
       }
+      finally
+      {
+        process.Dispose();
+      }
     }
 
     #endregion
