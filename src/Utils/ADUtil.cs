@@ -43,11 +43,13 @@ namespace FenraLia.Utils
 
             try
             {
-                DirectoryEntry entry = new DirectoryEntry("LDAP://" + domain, username, password);
-                // DirectoryEntry binds lazily, and reading NativeObject forces the bind that
-                // checks the credentials.
-                Object nativeObject = entry.NativeObject;
-                isAuthenticated = true;
+                using (DirectoryEntry entry = new DirectoryEntry("LDAP://" + domain, username, password))
+                {
+                    // DirectoryEntry binds lazily, and reading NativeObject forces the bind that
+                    // checks the credentials.
+                    Object nativeObject = entry.NativeObject;
+                    isAuthenticated = true;
+                }
             }
             catch (DirectoryServicesCOMException)
             {
@@ -67,31 +69,34 @@ namespace FenraLia.Utils
             // Returns an empty dictionary unless domain, user and password are all given.
             if (Checkers.NotNullOrEmptyThree(domain, user, password))
             {
-                DirectoryEntry rootEntry = new DirectoryEntry("LDAP://" + domain, user, password);
-                DirectorySearcher searcher = new DirectorySearcher(rootEntry);
-                searcher.PropertiesToLoad.Add("distinguishedName");
-                searcher.PropertiesToLoad.Add("cn");
-                searcher.PropertiesToLoad.Add("SAMAccountName");
-
-                if (!findAll && !string.IsNullOrEmpty(filter))
+                using (DirectoryEntry rootEntry = new DirectoryEntry("LDAP://" + domain, user, password))
+                using (DirectorySearcher searcher = new DirectorySearcher(rootEntry))
                 {
-                    searcher.Filter = "(&(objectClass=user)(objectCategory=Person)(samaccountname=" + EscapeLdapFilterValue(filter) + "))";
-                }
-                else
-                {
-                    // Without a filter, the searcher's default "(objectClass=*)" applies. Any
-                    // object type can then come back, capped at usersLimit.
-                    searcher.SizeLimit = usersLimit;
-                }
+                    searcher.PropertiesToLoad.Add("distinguishedName");
+                    searcher.PropertiesToLoad.Add("cn");
+                    searcher.PropertiesToLoad.Add("SAMAccountName");
 
-                SearchResultCollection foundEntries = searcher.FindAll();
-
-                foreach (SearchResult sr in foundEntries)
-                {
-                    // Results lacking an account name or a path are skipped.
-                    if (sr.Properties["samaccountname"].Count > 0 && sr.Properties["adspath"].Count > 0)
+                    if (!findAll && !string.IsNullOrEmpty(filter))
                     {
-                        domainUsers.Add(sr.Properties["samaccountname"][0].ToString(), GetOUFromAdspath(sr.Properties["adspath"][0].ToString()));
+                        searcher.Filter = "(&(objectClass=user)(objectCategory=Person)(samaccountname=" + EscapeLdapFilterValue(filter) + "))";
+                    }
+                    else
+                    {
+                        // Without a filter, the searcher's default "(objectClass=*)" applies. Any
+                        // object type can then come back, capped at usersLimit.
+                        searcher.SizeLimit = usersLimit;
+                    }
+
+                    using (SearchResultCollection foundEntries = searcher.FindAll())
+                    {
+                        foreach (SearchResult sr in foundEntries)
+                        {
+                            // Results lacking an account name or a path are skipped.
+                            if (sr.Properties["samaccountname"].Count > 0 && sr.Properties["adspath"].Count > 0)
+                            {
+                                domainUsers.Add(sr.Properties["samaccountname"][0].ToString(), GetOUFromAdspath(sr.Properties["adspath"][0].ToString()));
+                            }
+                        }
                     }
                 }
             }
@@ -154,8 +159,10 @@ namespace FenraLia.Utils
         {
             try
             {
-                var domain = Domain.GetCurrentDomain();
-                return domain.Name;
+                using (var domain = Domain.GetCurrentDomain())
+                {
+                    return domain.Name;
+                }
             }
             catch (Exception)
             {
@@ -173,7 +180,7 @@ namespace FenraLia.Utils
         {
             if (!string.IsNullOrEmpty(value))
             {
-                Match match = Regex.Match(value, @"OU=[\w]+");
+                Match match = Regex.Match(value, @"OU=[^,]+");
 
                 if (match.Success)
                 {

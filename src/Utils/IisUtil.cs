@@ -98,19 +98,22 @@ namespace FenraLia.Utils
 
     private static int GetIisVersion()
     {
-      RegistryKey key = Registry.LocalMachine.ReadRegistryKey("SOFTWARE\\Microsoft\\InetStp");
-      // -1 stands for "version unknown" when the InetStp key or its MajorVersion value is absent.
-      if ((key == null) || !key.GetValueNames().Contains("MajorVersion"))
-        return -1;
-
-      var value = key.GetValue("MajorVersion").ToString();
-
-      int version;
-      if (!String.IsNullOrEmpty(value) && int.TryParse(value, out version))
+      using (RegistryKey key = Registry.LocalMachine.ReadRegistryKey("SOFTWARE\\Microsoft\\InetStp"))
       {
-        return version;
+        // -1 stands for "version unknown" when the InetStp key or its MajorVersion value is
+        // absent.
+        if ((key == null) || !key.GetValueNames().Contains("MajorVersion"))
+          return -1;
+
+        var value = key.GetValue("MajorVersion").ToString();
+
+        int version;
+        if (!String.IsNullOrEmpty(value) && int.TryParse(value, out version))
+        {
+          return version;
+        }
+        return -1;
       }
-      return -1;
     }
 
     private static Dictionary<string, long> GetSitesForIis7()
@@ -148,7 +151,7 @@ namespace FenraLia.Utils
       {
         RuntimeExceptions.RaiseException(null, ex);
       }
-      RuntimeExceptions.RaiseMessage(null, "GetApplicationPools: " + new TimeSpan(DateTime.Now.Ticks - startTicks).Milliseconds);
+      RuntimeExceptions.RaiseMessage(null, "GetApplicationPools: " + new TimeSpan(DateTime.Now.Ticks - startTicks).TotalMilliseconds);
       return result;
     }
 
@@ -229,8 +232,8 @@ namespace FenraLia.Utils
       }
 
       var i = 1;
-      // This lookup is case-sensitive, while ApplicationPoolExists ignores case.
-      while (ApplicationPools.Contains(strSiteName))
+      // The lookup ignores case, as IIS does.
+      while (ApplicationPoolExists(strSiteName))
       {
         i++;
         // After the first clash the name is always rebuilt from the prefix, even when it started

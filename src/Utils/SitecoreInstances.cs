@@ -219,10 +219,10 @@ namespace FenraLia.Utils
 
             // Versions are compared as strings, not as numbers. An instance is kept when the
             // installer's version is greater, or when the versions are equal and the installer's
-            // revision is greater.
-            if (string.Compare(installerVersion, tuple.Version.ToString()) > 0 ||
-                (string.Compare(installerVersion, tuple.Version.ToString()) == 0 &&
-                 string.Compare(installerRevision, tuple.Revision.ToString()) > 0))
+            // revision is greater. A missing Version or Revision value compares as empty text.
+            if (string.Compare(installerVersion, Convert.ToString(tuple.Version)) > 0 ||
+                (string.Compare(installerVersion, Convert.ToString(tuple.Version)) == 0 &&
+                 string.Compare(installerRevision, Convert.ToString(tuple.Revision)) > 0))
             {
               result.Add(tuple.Value.ToString());
             }
@@ -239,8 +239,9 @@ namespace FenraLia.Utils
     public static string FindNonExistingName()
     {
       // Appends the first free number, starting at 1, to DEFAULTINSTANCENAME; e.g. with base "X"
-      // and "X1" and "X2" installed, it returns "X3". The lookup here is case-sensitive. When the
-      // MSI database file doesn't exist, the base name is returned unnumbered.
+      // and "X1" and "X2" installed, it returns "X3". The lookup ignores case, as
+      // IsInstanceInstalled does. When the MSI database file doesn't exist, the base name is
+      // returned unnumbered.
       string instanceName = RuntimeInfo.RuntimeParameters.GetStringParameter("DEFAULTINSTANCENAME");
 
       if(System.IO.File.Exists(RuntimeInfo.RuntimeParameters.MsiDatabaseName))
@@ -253,7 +254,7 @@ namespace FenraLia.Utils
         int i = 1;
         string name = instanceName + i;
 
-        while(existentInstances.Contains(name))
+        while(existentInstances.Contains(name, StringComparer.InvariantCultureIgnoreCase))
         {
           i++;
           name = instanceName + i;
