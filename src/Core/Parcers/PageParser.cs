@@ -142,10 +142,10 @@ namespace FenraLia.Core.Parcers
 		public List<RuntimeParameter> GetParameters()
 		{
 			List<RuntimeParameter> list = new List<RuntimeParameter>();
-			XmlNodeList xmlNodeList = this.document.SelectNodes("//*/Parameters/Param");
-			if (xmlNodeList != null)
+			XmlNodeList paramNodes = this.document.SelectNodes("//*/Parameters/Param");
+			if (paramNodes != null)
 			{
-				list.AddRange(from node in xmlNodeList.Cast<XmlNode>()
+				list.AddRange(from node in paramNodes.Cast<XmlNode>()
 					where Parser.HasAttributes(node, new string[]
 					{
 						PublicConstants.Name,
@@ -161,38 +161,37 @@ namespace FenraLia.Core.Parcers
 			// Plain Params are resolved before ParamObjects are read, so a Hashtable object can
 			// use their resolved values as keys.
 			list = PageParser.ReplaceParameters(list);
-			XmlNodeList xmlNodeList2 = this.document.SelectNodes("//*/Parameters/ParamObject");
-			if (xmlNodeList2 != null)
+			XmlNodeList paramObjectNodes = this.document.SelectNodes("//*/Parameters/ParamObject");
+			if (paramObjectNodes != null)
 			{
-				foreach (object obj in xmlNodeList2)
+				foreach (XmlNode xmlNode in paramObjectNodes)
 				{
-					XmlNode xmlNode = (XmlNode)obj;
 					// The first invalid ParamObject ends the loop, so no later ParamObject is
 					// read.
 					if (!Parser.HasAttribute(xmlNode, "Name") || string.IsNullOrEmpty(xmlNode.Attributes["Name"].Value) || (!Parser.HasAttribute(xmlNode, "Value") && !xmlNode.HasChildNodes))
 					{
 						break;
 					}
-					string text = xmlNode.Attributes["Name"].Value;
+					string name = xmlNode.Attributes["Name"].Value;
 					if (Parser.HasAttribute(xmlNode, "Value"))
 					{
-						list.Add(new RuntimeParameter(text, xmlNode.Attributes["Value"].Value));
+						list.Add(new RuntimeParameter(name, xmlNode.Attributes["Value"].Value));
 					}
 					else
 					{
 						try
 						{
 							StringReader input = new StringReader(xmlNode.FirstChild.InnerXml);
-							object obj2 = XamlReader.Load(XmlReader.Create(input));
-							if (obj2 is Hashtable)
+							object value = XamlReader.Load(XmlReader.Create(input));
+							if (value is Hashtable)
 							{
 								// A XAML Hashtable is re-keyed by parameter values and then turned
 								// into a dictionary.
-								obj2 = PageParser.GetDictionary(PageParser.FillTable(obj2 as Hashtable, list));
+								value = PageParser.GetDictionary(PageParser.FillTable(value as Hashtable, list));
 							}
-							if (obj2 != null)
+							if (value != null)
 							{
-								list.Add(new RuntimeParameter(text, obj2));
+								list.Add(new RuntimeParameter(name, value));
 							}
 						}
 						catch (Exception exc)
@@ -210,16 +209,15 @@ namespace FenraLia.Core.Parcers
 			Dictionary<object, object> dictionary = new Dictionary<object, object>();
 			if (table != null)
 			{
-				foreach (object obj in table)
+				foreach (DictionaryEntry dictionaryEntry in table)
 				{
-					DictionaryEntry dictionaryEntry = (DictionaryEntry)obj;
 					dictionary.Add(dictionaryEntry.Key, dictionaryEntry.Value);
 				}
 			}
 			// Entries are ordered descending by the string form of each key.
 			return (from x in dictionary
 				orderby x.Key.ToString() descending
-				select x).ToDictionary((KeyValuePair<object, object> x) => x.Key, (KeyValuePair<object, object> x) => x.Value);
+				select x).ToDictionary(x => x.Key, x => x.Value);
 		}
 
 		/// <summary>
@@ -230,10 +228,9 @@ namespace FenraLia.Core.Parcers
 		private static Hashtable FillTable(Hashtable table, List<RuntimeParameter> parameters)
 		{
 			Hashtable hashtable = new Hashtable();
-			foreach (object obj in table)
+			foreach (DictionaryEntry entry in table)
 			{
-				DictionaryEntry entry = (DictionaryEntry)obj;
-				RuntimeParameter runtimeParameter = parameters.FirstOrDefault((RuntimeParameter x) => x.Key.ToLower() == entry.Key.ToString().ToLower());
+				RuntimeParameter runtimeParameter = parameters.FirstOrDefault(x => x.Key.ToLower() == entry.Key.ToString().ToLower());
 				hashtable.Add((hashtable.ContainsKey(entry.Key) || runtimeParameter == null) ? entry.Key : runtimeParameter.Value, entry.Value);
 			}
 			return hashtable;
@@ -318,17 +315,16 @@ namespace FenraLia.Core.Parcers
 				return null;
 			}
 			List<string> list = new List<string>();
-			foreach (object obj in xmlNodeList)
+			foreach (XmlElement xmlElement in xmlNodeList)
 			{
-				XmlElement xmlElement = (XmlElement)obj;
 				if (Parser.HasChildNode(xmlElement, "Condition.Set"))
 				{
-					XmlNode xmlNode = xmlElement.SelectSingleNode("./Condition.Set");
-					if (xmlNode != null)
+					XmlNode conditionSet = xmlElement.SelectSingleNode("./Condition.Set");
+					if (conditionSet != null)
 					{
 						// A Condition.Set returns at once and ignores all other conditions on the
 						// node.
-						return PageParser.GetConditionSetValue(xmlNode);
+						return PageParser.GetConditionSetValue(conditionSet);
 					}
 				}
 				if (Parser.HasChildNode(xmlElement, "Condition.Value"))
@@ -340,7 +336,7 @@ namespace FenraLia.Core.Parcers
 					list.Add(this.ConditionMethodValue(xmlElement));
 				}
 			}
-			return PageParser.AnalizeConditionResult(list);
+			return PageParser.AnalyzeConditionResult(list);
 		}
 
 		/// <summary>
@@ -348,7 +344,7 @@ namespace FenraLia.Core.Parcers
 		/// boolean they are ANDed, so True and False gives False. Otherwise the entries are
 		/// concatenated.
 		/// </summary>
-		private static string AnalizeConditionResult(List<string> conditions)
+		private static string AnalyzeConditionResult(List<string> conditions)
 		{
 			if (conditions == null || conditions.Count == 0)
 			{
@@ -375,25 +371,24 @@ namespace FenraLia.Core.Parcers
 			if (condition != null)
 			{
 				Dictionary<object, object> dictionary = new Dictionary<object, object>();
-				string[] array = new string[]
+				string[] names = new string[]
 				{
 					"Assembly",
 					"Type",
 					"Property",
 					"Method"
 				};
-				foreach (string text in array)
+				foreach (string name in names)
 				{
-					XmlNode xmlNode;
 					// The element form Condition.X is preferred over an X attribute.
-					xmlNode = (condition.SelectSingleNode("./Condition." + text) ?? condition.SelectSingleNode("./@" + text));
-					if (text == "Method" && xmlNode != null)
+					XmlNode xmlNode = condition.SelectSingleNode("./Condition." + name) ?? condition.SelectSingleNode("./@" + name);
+					if (name == "Method" && xmlNode != null)
 					{
-						XmlNode xmlNode2 = condition.SelectSingleNode("./Condition." + text + "/Method.Name") ?? condition.SelectSingleNode("./Condition." + text + "/@Name");
-						dictionary.Add(text, (xmlNode2 != null) ? xmlNode2.InnerText.Trim() : null);
-						if (xmlNode2 != null)
+						XmlNode nameNode = condition.SelectSingleNode("./Condition." + name + "/Method.Name") ?? condition.SelectSingleNode("./Condition." + name + "/@Name");
+						dictionary.Add(name, (nameNode != null) ? nameNode.InnerText.Trim() : null);
+						if (nameNode != null)
 						{
-							XmlNodeList xmlNodeList = condition.SelectNodes("./Condition." + text + "/Method.Param");
+							XmlNodeList xmlNodeList = condition.SelectNodes("./Condition." + name + "/Method.Param");
 							if (xmlNodeList != null && xmlNodeList.Count > 0)
 							{
 								List<string> list = new List<string>();
@@ -407,7 +402,7 @@ namespace FenraLia.Core.Parcers
 					}
 					else
 					{
-						dictionary.Add(text, (xmlNode != null) ? xmlNode.InnerText : null);
+						dictionary.Add(name, (xmlNode != null) ? xmlNode.InnerText : null);
 					}
 				}
 				if (dictionary.Count > 0 && dictionary.ContainsKey("Assembly") && dictionary.ContainsKey("Type"))
@@ -434,8 +429,7 @@ namespace FenraLia.Core.Parcers
 		{
 			if (condition != null && condition.HasChildNodes)
 			{
-				XmlNode xmlNode;
-				xmlNode = (condition.SelectSingleNode("./Condition.Value") ?? condition.SelectSingleNode("./@Value"));
+				XmlNode xmlNode = condition.SelectSingleNode("./Condition.Value") ?? condition.SelectSingleNode("./@Value");
 				if (xmlNode != null)
 				{
 					return PageParser.GetConditionValue(xmlNode.InnerText).ToString();
@@ -460,16 +454,14 @@ namespace FenraLia.Core.Parcers
 			{
 				return result;
 			}
-			foreach (object obj in xmlNodeList)
+			foreach (XmlElement xmlElement in xmlNodeList)
 			{
-				XmlElement xmlElement = (XmlElement)obj;
 				if (xmlElement.HasAttribute("Value") && xmlElement.HasAttribute("Condition"))
 				{
-					string attribute = xmlElement.GetAttribute("Condition");
-					if (!string.IsNullOrEmpty(attribute))
+					string condition = xmlElement.GetAttribute("Condition");
+					if (!string.IsNullOrEmpty(condition))
 					{
-						bool conditionValue = PageParser.GetConditionValue(attribute);
-						if (conditionValue)
+						if (PageParser.GetConditionValue(condition))
 						{
 							return xmlElement.GetAttribute("Value");
 						}
@@ -485,26 +477,26 @@ namespace FenraLia.Core.Parcers
 		/// </summary>
 		private static bool GetConditionValue(string value)
 		{
-			bool flag = PageParser.GetMatches(value, "\\]AND\\[").Count == 0;
+			bool anyTerm = PageParser.GetMatches(value, "\\]AND\\[").Count == 0;
 			// Terms must look like [Name=Value] or [Name!=Value] with only word characters, so
 			// values containing spaces, dots or dashes are not recognised.
 			List<string> matches = PageParser.GetMatches(value, "\\[\\w*\\!?=\\w*\\]");
 			if (matches != null && matches.Count > 0)
 			{
-				foreach (string text in matches)
+				foreach (string term in matches)
 				{
-					bool condResult = PageParser.GetCondResult(text);
-					if (flag && condResult)
+					bool condResult = PageParser.GetCondResult(term);
+					if (anyTerm && condResult)
 					{
 						return true;
 					}
-					if (!flag && !condResult)
+					if (!anyTerm && !condResult)
 					{
 						return false;
 					}
 				}
 			}
-			return !flag;
+			return !anyTerm;
 		}
 
 		/// <summary>
@@ -515,79 +507,67 @@ namespace FenraLia.Core.Parcers
 		/// </summary>
 		private static bool GetCondResult(string value)
 		{
-			string text = "=";
-			string text2 = "!=";
-			string text3 = value.Trim(new char[]
+			string equalsSign = "=";
+			string notEqualsSign = "!=";
+			string term = value.Trim(new char[]
 			{
 				'[',
 				']'
 			});
-			bool flag = text3.Contains(text2);
-			string[] array;
-			if (!flag)
+			bool negated = term.Contains(notEqualsSign);
+			string[] parts;
+			if (!negated)
 			{
-				string text4 = text3;
-				string[] array2 = new string[1];
-				array2[0] = text;
-				array = text4.Split(array2, StringSplitOptions.None);
+				parts = term.Split(new string[] { equalsSign }, StringSplitOptions.None);
 			}
 			else
 			{
-				string text5 = text3;
-				string[] array3 = new string[1];
-				array3[0] = text2;
-				array = text5.Split(array3, StringSplitOptions.None);
+				parts = term.Split(new string[] { notEqualsSign }, StringSplitOptions.None);
 			}
-			string[] array4 = array;
-			if (array4.Length != 2)
+			if (parts.Length != 2)
 			{
 				return false;
 			}
-			string parameter = RuntimeParameters.GetStringParameter(array4[0]);
+			string parameter = RuntimeParameters.GetStringParameter(parts[0]);
 			if (!string.IsNullOrEmpty(parameter))
 			{
-				bool flag2 = string.Compare(parameter, array4[1], true) == 0;
-				return flag2 != flag;
+				bool equal = string.Compare(parameter, parts[1], true) == 0;
+				return equal != negated;
 			}
-			return flag;
+			return negated;
 		}
 
 		private static List<string> GetMatches(string text, string pattern)
 		{
 			MatchCollection matchCollection = Regex.Matches(text, pattern);
 			List<string> list = new List<string>();
-			foreach (object obj in matchCollection)
+			foreach (Match match in matchCollection)
 			{
-				Match match = (Match)obj;
 				list.Add(match.ToString());
 			}
 			return list;
 		}
 
-		private static object GetMethodResult(XmlDocument doc, string assembly, string type, string methodName, params string[] p)
+		private static object GetMethodResult(XmlDocument doc, string assembly, string type, string methodName, params string[] parameters)
 		{
 			object result = null;
-			object obj = Parser.CreateInstance(assembly, type);
-			if (obj != null)
+			object instance = Parser.CreateInstance(assembly, type);
+			if (instance != null)
 			{
-				List<Type> list = new List<Type>();
-				if (p != null && p.Length > 0)
+				List<Type> parameterTypes = new List<Type>();
+				if (parameters != null && parameters.Length > 0)
 				{
 					// All arguments are strings after substitution, so the method must have
 					// exactly that many string parameters.
-					string[] array = PageParser.ReplaceParameters(doc, p);
-					int i = 0;
-					while (i < array.Length)
+					foreach (string value in PageParser.ReplaceParameters(doc, parameters))
 					{
-						string value = array[i];
-						list.Add(value.GetType());
-						i++;
+						parameterTypes.Add(value.GetType());
 					}
 				}
-				MethodInfo method = obj.GetType().GetMethod(methodName, list.ToArray<Type>());
+				MethodInfo method = instance.GetType().GetMethod(methodName, parameterTypes.ToArray());
 				if (method != null)
 				{
-					result = method.Invoke(obj, PageParser.ReplaceParameters(doc, p));
+					result = method.Invoke(instance, PageParser.ReplaceParameters(doc, parameters));
 				}
 			}
 			return result;
@@ -596,13 +576,13 @@ namespace FenraLia.Core.Parcers
 		private static object GetProperty(string assembly, string type, string property)
 		{
 			object result = null;
-			object obj = Parser.CreateInstance(assembly, type);
-			if (obj != null)
+			object instance = Parser.CreateInstance(assembly, type);
+			if (instance != null)
 			{
-				PropertyInfo property2 = obj.GetType().GetProperty(property);
-				if (property2 != null)
+				PropertyInfo propertyInfo = instance.GetType().GetProperty(property);
+				if (propertyInfo != null)
 				{
-					result = property2.GetValue(obj, null);
+					result = propertyInfo.GetValue(instance, null);
 				}
 			}
 			return result;
@@ -629,39 +609,26 @@ namespace FenraLia.Core.Parcers
 		private static List<RuntimeParameter> ReplaceParameters(IEnumerable<RuntimeParameter> table)
 		{
 			List<RuntimeParameter> list = new List<RuntimeParameter>(table);
-			using (IEnumerator<RuntimeParameter> enumerator = table.GetEnumerator())
+			foreach (RuntimeParameter runtimeParameter in table)
 			{
-				while (enumerator.MoveNext())
+				string text = runtimeParameter.Value.ToString();
+				foreach (Match match in Regex.Matches(text, "\\${\\w*}"))
 				{
-					RuntimeParameter runtimeParameter = enumerator.Current;
-					string text = runtimeParameter.Value.ToString();
-					MatchCollection matchCollection = Regex.Matches(text, "\\${\\w*}");
-					if (matchCollection.Count > 0)
+					string replaceKey = match.Value.TrimStart(new char[]
 					{
-						IEnumerator enumerator2 = matchCollection.GetEnumerator();
-						while (enumerator2.MoveNext())
-						{
-							if (enumerator2.Current == null)
-							{
-								continue;
-							}
-							string replaceKey = enumerator2.Current.ToString().TrimStart(new char[]
-							{
-								'$',
-								'{'
-							}).TrimEnd(new char[]
-							{
-								'}'
-							});
-							RuntimeParameter runtimeParameter2 = table.FirstOrDefault((RuntimeParameter x) => x.Key.ToLower() == replaceKey.ToLower());
-							if (runtimeParameter2 != null)
-							{
-								text = text.Replace(enumerator2.Current.ToString(), runtimeParameter2.Value.ToString());
-							}
-						}
+						'$',
+						'{'
+					}).TrimEnd(new char[]
+					{
+						'}'
+					});
+					RuntimeParameter replacement = table.FirstOrDefault(x => x.Key.ToLower() == replaceKey.ToLower());
+					if (replacement != null)
+					{
+						text = text.Replace(match.Value, replacement.Value.ToString());
 					}
-					runtimeParameter.Value = text;
 				}
+				runtimeParameter.Value = text;
 			}
 			return list;
 		}
@@ -673,26 +640,20 @@ namespace FenraLia.Core.Parcers
 		private static string ReplaceParameter(XmlDocument doc, string value)
 		{
 			string result = value;
-			MatchCollection matchCollection = Regex.Matches(value, "\\${\\w*}");
-			if (matchCollection.Count > 0)
+			foreach (Match match in Regex.Matches(value, "\\${\\w*}"))
 			{
-				IEnumerator enumerator = matchCollection.GetEnumerator();
-				while (enumerator.MoveNext())
+				string replaceKey = match.Value.TrimStart(new char[]
 				{
-					object obj = enumerator.Current;
-					string replaceKey = obj.ToString().TrimStart(new char[]
-					{
-						'$',
-						'{'
-					}).TrimEnd(new char[]
-					{
-						'}'
-					});
-					XmlNode xmlNode = doc.SelectSingleNode("//*/Parameters/Param[@Name='" + replaceKey + "']");
-					if (xmlNode != null && Parser.HasAttribute(xmlNode, "Value"))
-					{
-						result = result.Replace(enumerator.Current.ToString(), xmlNode.Attributes["Value"].Value);
-					}
+					'$',
+					'{'
+				}).TrimEnd(new char[]
+				{
+					'}'
+				});
+				XmlNode xmlNode = doc.SelectSingleNode("//*/Parameters/Param[@Name='" + replaceKey + "']");
+				if (xmlNode != null && Parser.HasAttribute(xmlNode, "Value"))
+				{
+					result = result.Replace(match.Value, xmlNode.Attributes["Value"].Value);
 				}
 			}
 			return result;
@@ -715,13 +676,13 @@ namespace FenraLia.Core.Parcers
 				XmlNode xmlNode = this.FindPage(pageID);
 				if (xmlNode != null)
 				{
-					string text = Parser.HasAttribute(xmlNode, "Assembly") ? xmlNode.Attributes["Assembly"].Value.Trim() : string.Empty;
-					string text2 = Parser.HasAttribute(xmlNode, "PageType") ? xmlNode.Attributes["PageType"].Value.Trim() : string.Empty;
+					string assemblyName = Parser.HasAttribute(xmlNode, "Assembly") ? xmlNode.Attributes["Assembly"].Value.Trim() : string.Empty;
+					string pageType = Parser.HasAttribute(xmlNode, "PageType") ? xmlNode.Attributes["PageType"].Value.Trim() : string.Empty;
 					// A page lacking Assembly or PageType leaves the current page, element and ID
 					// sequence unchanged.
-					if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+					if (!string.IsNullOrEmpty(assemblyName) && !string.IsNullOrEmpty(pageType))
 					{
-						this.currentPage = (Parser.CreateInstance(text, text2) as FrameworkElement);
+						this.currentPage = Parser.CreateInstance(assemblyName, pageType) as FrameworkElement;
 						this.currentElement = xmlNode;
 						this.idSequence.Add(pageID);
 					}
@@ -754,37 +715,33 @@ namespace FenraLia.Core.Parcers
 							"Condition",
 							"ID"
 						}) && PageParser.CompareConditions(node.Attributes["Condition"].Value.Trim(), currentPageCondition)
-						select node.Attributes["ID"].Value.Trim()).FirstOrDefault<string>();
+						select node.Attributes["ID"].Value.Trim()).FirstOrDefault();
 				}
 			}
 			return null;
 		}
 
-		private static bool CompareConditions(string nodeCondition, string compCondition)
+		private static bool CompareConditions(string nodeCondition, string pageCondition)
 		{
 			// Both values are |-separated lists, compared case-insensitively. Every segment of the
 			// page condition must be among the node's, so a node with fewer segments never matches.
-			List<string> list = new List<string>(nodeCondition.Split(new char[]
+			List<string> nodeSegments = new List<string>(nodeCondition.Split(new char[]
 			{
 				'|'
 			}));
-			List<string> list2 = new List<string>(compCondition.Split(new char[]
+			List<string> pageSegments = new List<string>(pageCondition.Split(new char[]
 			{
 				'|'
 			}));
-			if (list.Count < list2.Count)
+			if (nodeSegments.Count < pageSegments.Count)
 			{
 				return false;
 			}
-			using (List<string>.Enumerator enumerator = list2.GetEnumerator())
+			foreach (string value in pageSegments)
 			{
-				while (enumerator.MoveNext())
+				if (nodeSegments.Count(x => string.Compare(x, value, true) == 0) == 0)
 				{
-					string value = enumerator.Current;
-					if (list.Count(x => string.Compare(x, value, true) == 0) == 0)
-					{
-						return false;
-					}
+					return false;
 				}
 			}
 			return true;
@@ -794,7 +751,7 @@ namespace FenraLia.Core.Parcers
 		{
 			// Unconditional actions always run, and conditional ones run only when their condition
 			// gives True. All stops at the first failing action. A null list counts as success.
-			return actionsList == null || actionsList.Cast<XmlNode>().Where((XmlNode node) => !PageParser.HasActionCondition(node) || string.Compare(this.GetCondition(node, "Action"), bool.TrueString, true) == 0).All(new Func<XmlNode, bool>(this.PerformAction));
+			return actionsList == null || actionsList.Cast<XmlNode>().Where(node => !PageParser.HasActionCondition(node) || string.Compare(this.GetCondition(node, "Action"), bool.TrueString, true) == 0).All(this.PerformAction);
 		}
 
 		private static bool HasActionCondition(XmlNode node)
@@ -816,36 +773,33 @@ namespace FenraLia.Core.Parcers
 			bool result = false;
 			// When CloseMainWindow is set, the window is hidden before Perform and closed after
 			// it.
-			bool flag = Parser.HasAttribute(action, "CloseMainWindow") && string.Compare(action.Attributes["CloseMainWindow"].Value, bool.TrueString, true) == 0;
+			bool closeMainWindow = Parser.HasAttribute(action, "CloseMainWindow") && string.Compare(action.Attributes["CloseMainWindow"].Value, bool.TrueString, true) == 0;
 			if (action != null && Parser.HasAttributes(action, new string[]
 			{
 				"Assembly",
 				"ActionType"
 			}))
 			{
-				string value = action.Attributes["Assembly"].Value;
-				string value2 = action.Attributes["ActionType"].Value;
-				if (!string.IsNullOrEmpty(value) && !string.IsNullOrEmpty(value2))
+				string assemblyName = action.Attributes["Assembly"].Value;
+				string actionType = action.Attributes["ActionType"].Value;
+				if (!string.IsNullOrEmpty(assemblyName) && !string.IsNullOrEmpty(actionType))
 				{
-					object obj = Parser.CreateInstance(value, value2);
-					MethodInfo method = obj != null ? obj.GetType().GetMethod("Perform") : null;
+					object instance = Parser.CreateInstance(assemblyName, actionType);
+					MethodInfo method = instance != null ? instance.GetType().GetMethod("Perform") : null;
 					if (method != null)
 					{
 						// ContinueOnError defaults to true, so a failed action still lets the
 						// wizard advance unless it is set to false. A non-boolean value throws.
-						bool flag2 = Parser.HasAttribute(action, "ContinueOnError") ? bool.Parse(action.Attributes["ContinueOnError"].Value.Trim()) : true;
-						if (flag)
+						bool continueOnError = Parser.HasAttribute(action, "ContinueOnError") ? bool.Parse(action.Attributes["ContinueOnError"].Value.Trim()) : true;
+						if (closeMainWindow)
 						{
 							this.HideWindow(null, new EventArgs());
 						}
 						// Perform must take no arguments and return a bool.
-						bool flag3 = (bool)method.Invoke(obj, null);
-						result = (flag3 || flag2);
-						RuntimeExceptions.RaiseMessage(null, new string[]
-						{
-							"ACTION: '" + value2 + (flag3 ? "' completed successfully." : "' failed.")
-						});
-						if (flag)
+						bool performed = (bool)method.Invoke(instance, null);
+						result = performed || continueOnError;
+						RuntimeExceptions.RaiseMessage(null, "ACTION: '" + actionType + (performed ? "' completed successfully." : "' failed."));
+						if (closeMainWindow)
 						{
 							this.CloseWindow(this, new EventArgs());
 						}
