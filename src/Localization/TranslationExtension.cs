@@ -91,7 +91,6 @@ namespace FenraLia.Localization
           continue;
         }
 
-        EventHandler handler = null;
         // Only the segment after the first dot is used: "okButton.Content" sets Content, and
         // "a.b.c" sets b.
         string property = pair.Key.Contains(".") ? pair.Key.Split(new[] { '.' })[1] : null;
@@ -100,7 +99,7 @@ namespace FenraLia.Localization
         {
           // Initialized fires only once. If it has already fired, this handler never runs and the
           // text is never applied.
-          parent.Initialized += handler =
+          parent.Initialized +=
             delegate
             {
               try

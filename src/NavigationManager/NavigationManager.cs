@@ -24,7 +24,7 @@ namespace FenraLia.NavigationManager {
     private Button cancelBtn;
     private Button installBtn;
     private string defaultNextBtnCaption;
-    private PageParser fx;
+    private PageParser pageParser;
     private List<object> curControls = new List<object>();
     private readonly Stack<FrameworkElement> backStack = new Stack<FrameworkElement>();
 
@@ -97,10 +97,10 @@ namespace FenraLia.NavigationManager {
 
     public PageParser PageParser {
       get {
-        return this.fx;
+        return this.pageParser;
       }
       private set {
-        this.fx = value;
+        this.pageParser = value;
       }
     }
 
@@ -145,8 +145,8 @@ namespace FenraLia.NavigationManager {
     private void Back_Click(object sender, RoutedEventArgs e) {
       if (this.backStack.Count > 0) {
         // The stack pop and the parser's GoBack together keep both at the same page.
-        FrameworkElement tmpCtrl = this.backStack.Pop();
-        this.navigService.Navigate(tmpCtrl);
+        FrameworkElement previousPage = this.backStack.Pop();
+        this.navigService.Navigate(previousPage);
         this.PageParser.GoBack();
         FrameworkElement currentPage = this.navigService.Content as FrameworkElement;
         // True marks a backward gather, unlike the forward calls.

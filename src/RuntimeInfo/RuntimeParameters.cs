@@ -33,10 +33,7 @@ namespace FenraLia.RuntimeInfo
 
             // Keys are compared ignoring case, so "LogFile" and "logfile" name the same entry. The
             // first match wins.
-            RuntimeParameter parameter = ParametersTable.FirstOrDefault
-                (x => x.Key.ToString().ToLower() == key.ToLower());
-
-            return parameter;
+            return ParametersTable.FirstOrDefault(x => x.Key.ToLower() == key.ToLower());
         }
 
         /// <summary>
@@ -49,7 +46,7 @@ namespace FenraLia.RuntimeInfo
                 return default(int?);
             }
             
-            return ParametersTable.FindIndex(x => x.Key.ToString().ToLower() == key.ToLower());
+            return ParametersTable.FindIndex(x => x.Key.ToLower() == key.ToLower());
         }
 
         public static string GetStringParameter(string key)
@@ -68,11 +65,11 @@ namespace FenraLia.RuntimeInfo
 
             if (!string.IsNullOrEmpty(parameter))
             {
-                bool boolParametr;
+                bool boolParameter;
 
-                if (bool.TryParse(parameter, out boolParametr))
+                if (bool.TryParse(parameter, out boolParameter))
                 {
-                    return boolParametr;
+                    return boolParameter;
                 }
             }
 
@@ -98,11 +95,11 @@ namespace FenraLia.RuntimeInfo
 
             if (parameter != null)
             {
-                int intParametr;
+                int intParameter;
 
-                if (int.TryParse(parameter, out intParametr))
+                if (int.TryParse(parameter, out intParameter))
                 {
-                    return intParametr;
+                    return intParameter;
                 }
             }
 

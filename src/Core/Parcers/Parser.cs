@@ -26,8 +26,8 @@ namespace FenraLia.Core.Parcers
       {
         // Assembly.Load takes an assembly name, not a file path. CreateInstance then returns null
         // when the type is not found, and it uses the parameterless constructor.
-        var assemblyFile = Assembly.Load(assemblyName);
-        return assemblyFile.CreateInstance(fullTypeName);
+        var assembly = Assembly.Load(assemblyName);
+        return assembly.CreateInstance(fullTypeName);
       }
       catch (Exception ex)
       {

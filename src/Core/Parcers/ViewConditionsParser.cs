@@ -56,8 +56,8 @@ namespace FenraLia.Core.Parcers
     /// </returns>
     private static bool ContainsTableValue(string[] parameters)
     {
-      string paramenterName = parameters[0];
-      string currentValue = RuntimeParameters.GetStringParameter(paramenterName);
+      string parameterName = parameters[0];
+      string currentValue = RuntimeParameters.GetStringParameter(parameterName);
 
       // An unset or empty parameter never matches, so "!=" segments pass and "=" segments fail.
       if (!String.IsNullOrEmpty(currentValue))

@@ -132,11 +132,9 @@ namespace FenraLia.Core.Validators
         {
           // The rule collection, when there is one, is consulted only when the single
           // ValidationRule is not an IValidationRule with EnableChange.
-          ValidationRuleCollection collection = control.ValidationRules;
-          Intefaces.IValidationRule rule;
-          foreach (ValidationRule validationRule in collection.Rules)
+          foreach (ValidationRule validationRule in control.ValidationRules.Rules)
           {
-            rule = validationRule as Intefaces.IValidationRule;
+            var rule = validationRule as Intefaces.IValidationRule;
             if (rule != null)
             {
               if(rule.EnableChange)
@@ -151,8 +149,8 @@ namespace FenraLia.Core.Validators
 
     private void ValidationObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-      var objecControlValue = sender as ControlValue;
-      if (objecControlValue == null)
+      var controlValue = sender as ControlValue;
+      if (controlValue == null)
       {
         return;
       }
@@ -163,7 +161,7 @@ namespace FenraLia.Core.Validators
         return;
       }
 
-      dictionary[objecControlValue.ID] = objecControlValue.IsValid;
+      dictionary[controlValue.ID] = controlValue.IsValid;
       IsValid = GetValidation(dictionary);
     }
 
@@ -201,15 +199,12 @@ namespace FenraLia.Core.Validators
     {
       if (dictionary != null && dictionary.Count > 0)
       {
-        IEnumerator enumerator = dictionary.Keys.GetEnumerator();
-        enumerator.Reset();
-
         bool value;
-        while (enumerator.MoveNext())
+        foreach (object key in dictionary.Keys)
         {
           // Values are stored as object and parsed from their text. "False" fails validation,
           // while an entry that does not parse as a bool never does.
-          if (dictionary.Contains(enumerator.Current) && bool.TryParse(dictionary[enumerator.Current].ToString(), out value) && !value)
+          if (dictionary.Contains(key) && bool.TryParse(dictionary[key].ToString(), out value) && !value)
           {
             return false;
           }

@@ -45,13 +45,12 @@ namespace FenraLia.Core.Validators
       Errors = string.Empty;
       if (validationRules != null && validationRules.Count > 0)
       {
-        IValidationRule rule;
         foreach (ValidationRule validationRule in validationRules)
         {
           // Each rule is called with a null CultureInfo.
           if (!validationRule.Validate(value, null).IsValid)
           {
-            rule = validationRule as IValidationRule;
+            var rule = validationRule as IValidationRule;
             if (rule != null && !string.IsNullOrEmpty(rule.ErrorText))
             {
               Errors = rule.ErrorText;

@@ -180,13 +180,13 @@ namespace FenraLia.Core.Tools.ControlTool
     /// <returns>Returns controls and resources on the indicated page.</returns>
     public static List<object> GetPageControlsAndResources(FrameworkElement page)
     {
-      var controllers = new List<object>();
+      var controls = new List<object>();
 
       // Controls come first, then resource values. The page tree is scanned twice.
-      controllers.AddRange(GetContent(page));
-      controllers.AddRange(GetResources(page));
+      controls.AddRange(GetContent(page));
+      controls.AddRange(GetResources(page));
 
-      return controllers;
+      return controls;
     }
   }
 }

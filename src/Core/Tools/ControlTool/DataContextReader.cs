@@ -107,7 +107,7 @@ namespace FenraLia.Core.Tools.ControlTool
         // "site" becomes "site_db". A non-string source removes the '*'. Without '*', the whole
         // value is replaced.
         controlValue.Value = ((value != null) && (value.IndexOf("*") > -1))
-                              ? (value).Replace("*", resourceParameter.Value as string)
+                              ? value.Replace("*", resourceParameter.Value as string)
                               : resourceParameter.Value;
       }
     }

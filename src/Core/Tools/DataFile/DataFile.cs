@@ -47,8 +47,7 @@ namespace FenraLia.Core.Tools.DataFile
       // The file is loaded once to check it and again to edit it.
       if (File.Exists(fileName) && ValidateXmlFile(fileName))
       {
-        var doc =
-          new XmlDocument();
+        var doc = new XmlDocument();
         // DTDs and external entities referenced by the file are not fetched.
         doc.XmlResolver = null;
         doc.Load(fileName);
@@ -94,27 +93,27 @@ namespace FenraLia.Core.Tools.DataFile
     /// Creates the child.
     /// </summary>
     /// <param name="parent">The parent.</param>
-    /// <param name="newChildName">New name of the child.</param>
-    public static void CreateChild(XmlNode parent, XmlNode newChildName)
+    /// <param name="newChild">The new child.</param>
+    public static void CreateChild(XmlNode parent, XmlNode newChild)
     {
-      if (parent != null && newChildName != null)
+      if (parent != null && newChild != null)
       {
         if (parent.ChildNodes.Count == 0)
         {
           // A first value is always added.
-          parent.AppendChild(newChildName);
+          parent.AppendChild(newChild);
         }
         else
         {
           bool allowAppend = true;
 
-          foreach (XmlNode childNodes in parent.ChildNodes)
+          foreach (XmlNode childNode in parent.ChildNodes)
           {
             // A value is skipped if any existing child already has the same text (case-sensitive).
             // The history thus keeps distinct values in first-entered order.
             allowAppend =
-              !((childNodes.FirstChild != null && newChildName.FirstChild != null) &&
-                childNodes.FirstChild.Value == newChildName.FirstChild.Value);
+              !((childNode.FirstChild != null && newChild.FirstChild != null) &&
+                childNode.FirstChild.Value == newChild.FirstChild.Value);
             if (!allowAppend)
             {
               break;
@@ -123,7 +122,7 @@ namespace FenraLia.Core.Tools.DataFile
 
           if (allowAppend)
           {
-            parent.AppendChild(newChildName);
+            parent.AppendChild(newChild);
           }
         }
       }
@@ -162,8 +161,7 @@ namespace FenraLia.Core.Tools.DataFile
       // Builds a declaration plus an empty DataHistory root.
       XmlDocument doc = new XmlDocument();
 
-      XmlDeclaration xmldecl;
-      xmldecl = doc.CreateXmlDeclaration("1.0", "utf-8", null);
+      XmlDeclaration xmldecl = doc.CreateXmlDeclaration("1.0", "utf-8", null);
 
       //Create new element
       XmlElement root = doc.CreateElement("DataHistory");
