@@ -22,7 +22,7 @@ namespace FenraLia
       // The update flow is chosen when the patch that UpdateInstallationString installs is here.
       string config = File.Exists(Path.Combine(Environment.CurrentDirectory, "patch.msp")) ? "Config/Update.xml" : "Config/Install.xml";
       // The log file is set before the config is read, so what the start reports is kept.
-      string logFile = PageParser.GetParameter(ResourceTextProvider.GetResourceFileText(config), PublicConstants.LofFile) as string;
+      string logFile = PageParser.GetParameter(ResourceTextProvider.GetResourceFileText(config), PublicConstants.LogFile) as string;
       if (!string.IsNullOrEmpty(logFile))
       {
         RuntimeParameters.LogFile = logFile;
@@ -40,7 +40,7 @@ namespace FenraLia
         RuntimeParameters.HistoryFile = historyFile;
       }
 
-      string msiDatabaseName = RuntimeParameters.GetStringParameter(PublicConstants.MsiDatabasename);
+      string msiDatabaseName = RuntimeParameters.GetStringParameter(PublicConstants.MsiDatabaseName);
       if (!string.IsNullOrEmpty(msiDatabaseName))
       {
         RuntimeParameters.MsiDatabaseName = msiDatabaseName;

@@ -128,13 +128,13 @@ namespace FenraLia.Actions
       // Stored before the tool checks, so it stays set even when a tool is missing.
       RuntimeParameters.AddParameter(new RuntimeInfo.RuntimeParameter(PublicConstants.OracleDllPath, oracleDllPath, null, true));
 
-      if (!CheckUtilAvaliable(oracleDllPath, PublicConstants.ImpExe))
+      if (!CheckUtilAvailable(oracleDllPath, PublicConstants.ImpExe))
       {
         MessageBox.Show(string.Format(ResourcesUtil.GetResourceValue("OracleUtilErrorMessage"), PublicConstants.ImpExe), RuntimeParameters.GetStringParameter("PRODUCTNAME"), MessageBoxButton.OK, MessageBoxImage.Hand);
         return false;
       }
 
-      if (!CheckUtilAvaliable(oracleDllPath, PublicConstants.SqlPlusExe))
+      if (!CheckUtilAvailable(oracleDllPath, PublicConstants.SqlPlusExe))
       {
         MessageBox.Show(string.Format(ResourcesUtil.GetResourceValue("OracleUtilErrorMessage"), PublicConstants.SqlPlusExe), RuntimeParameters.GetStringParameter("PRODUCTNAME"), MessageBoxButton.OK, MessageBoxImage.Hand);
         return false;
@@ -171,7 +171,7 @@ namespace FenraLia.Actions
     /// <summary>
     /// Returns false for an empty directory instead of checking a bare file name.
     /// </summary>
-    private static bool CheckUtilAvaliable(string oracleDllPath, string name)
+    private static bool CheckUtilAvailable(string oracleDllPath, string name)
     {
       return (!string.IsNullOrEmpty(oracleDllPath) && File.Exists(oracleDllPath + Path.DirectorySeparatorChar + name));
     }

@@ -106,13 +106,13 @@ namespace FenraLia.Actions
         RuntimeExceptions.RaiseMessage(null, "SQLTestConnectionAction: user name or database name is empty");
         return null;
       }
-      SqlConnectionStringBuilder b = new SqlConnectionStringBuilder();
-      b.UserID = sqlUser;
-      b.Password = sqlPassword ?? string.Empty;
-      b.DataSource = sqlServer;
-      b.ConnectTimeout = 10;
+      SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+      builder.UserID = sqlUser;
+      builder.Password = sqlPassword ?? string.Empty;
+      builder.DataSource = sqlServer;
+      builder.ConnectTimeout = 10;
 
-      return b.ConnectionString;
+      return builder.ConnectionString;
     }
 
     private static bool IsClientMode()
@@ -153,8 +153,8 @@ namespace FenraLia.Actions
       // The external utility is used when the client is 32-bit and either the architecture
       // variable is not x86 or this process is 64-bit. Otherwise, including when the variable is
       // unset, the test runs in-process.
-      string osa = System.Environment.GetEnvironmentVariable(PublicConstants.ProcessorArchitecture);
-      if (osa != null && ((string.Compare(osa, PublicConstants.X86, true) != 0)
+      string processorArchitecture = System.Environment.GetEnvironmentVariable(PublicConstants.ProcessorArchitecture);
+      if (processorArchitecture != null && ((string.Compare(processorArchitecture, PublicConstants.X86, true) != 0)
                           || IntPtr.Size == 8)
                           && OracleUtil.IsOracle32(oracleClient))
       {

@@ -13,7 +13,7 @@ namespace FenraLia.Actions
 
     public bool Perform()
     {
-      string instance = RuntimeParameters.GetStringParameter(PublicConstants.Changeinstance);
+      string instance = RuntimeParameters.GetStringParameter(PublicConstants.ChangeInstance);
       // With no instance chosen, the step fails without asking. Otherwise only a Yes answer lets
       // removal go ahead.
       if (!string.IsNullOrEmpty(instance))

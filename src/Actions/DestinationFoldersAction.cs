@@ -19,7 +19,7 @@ namespace FenraLia.Actions
       RuntimeParameter ldfFilesFolder = RuntimeParameters.GetParameter(PublicConstants.LdfFilesFolder);
       RuntimeParameter dataFolder = RuntimeParameters.GetParameter(PublicConstants.DataFolder);
       RuntimeParameter databaseType = RuntimeParameters.GetParameter(PublicConstants.DatabaseType);
-      RuntimeParameter installlocation = RuntimeParameters.GetParameter(PublicConstants.Installlocation);
+      RuntimeParameter installlocation = RuntimeParameters.GetParameter(PublicConstants.InstallLocation);
 
       // Without an install location or a database type, no default folders can be derived, so the
       // step fails.
@@ -33,7 +33,7 @@ namespace FenraLia.Actions
       if (IsMode(PublicConstants.DatabaseOnlyMode))
       {
         RuntimeParameters.RemoveParameter(dataFolder);
-        RuntimeParameters.UpdateParameterValue(PublicConstants.Installlocation, databaseFolder != null ? databaseFolder.Value : installlocation.Value, string.Empty);
+        RuntimeParameters.UpdateParameterValue(PublicConstants.InstallLocation, databaseFolder != null ? databaseFolder.Value : installlocation.Value, string.Empty);
       }
       else
       {

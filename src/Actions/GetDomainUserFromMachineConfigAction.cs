@@ -16,12 +16,12 @@ namespace FenraLia.Actions
 
     public bool Perform()
     {
-      object winAuth = RuntimeParameters.GetStringParameter("SC_WIN_AUTH");
+      string winAuth = RuntimeParameters.GetStringParameter("SC_WIN_AUTH");
       int winAuthValue;
 
       // Windows authentication counts as on when the value is 1 or any non-numeric text. An empty
       // or absent value means off.
-      if (winAuth != null && winAuth.ToString() != string.Empty && (!int.TryParse(winAuth.ToString(), out winAuthValue) || winAuthValue == 1))
+      if (winAuth != null && winAuth != string.Empty && (!int.TryParse(winAuth, out winAuthValue) || winAuthValue == 1))
       {
         // Only IIS versions below 6 take the SQL account from machine.config.
         if (IisUtil.Version < 6)
@@ -69,8 +69,8 @@ namespace FenraLia.Actions
       var webSectionGroup = machineSettings.SectionGroups["system.web"];
       if (webSectionGroup != null)
       {
-        var section0 = webSectionGroup.Sections["processModel"];
-        var element = section0.ElementInformation.Properties["userName"];
+        var processModelSection = webSectionGroup.Sections["processModel"];
+        var element = processModelSection.ElementInformation.Properties["userName"];
         if (element == null)
         {
           return string.Empty;

@@ -34,22 +34,22 @@ namespace FenraLia.Actions
     private bool CheckOSVersion()
     {
       // Major and minor are packed as Major*100+Minor; for example, 6.1 gives 601.
-      int majorVersion = Environment.OSVersion.Version.Major * 100 + Environment.OSVersion.Version.Minor;
+      int majorMinorVersion = Environment.OSVersion.Version.Major * 100 + Environment.OSVersion.Version.Minor;
       int majorRev = Environment.OSVersion.Version.MajorRevision;
 
-      if (majorVersion < 600) // VISTA
+      if (majorMinorVersion < 600) // VISTA
       {
         return false;
       }
 
       // Version 6.0 also needs a major revision of at least 2.
-      if (majorVersion == 600 && majorRev < 2)
+      if (majorMinorVersion == 600 && majorRev < 2)
       {
         return false;
       }
 
       // On 6.0 and 6.1, personal editions are rejected unless they are Home Premium.
-      if (majorVersion <= 601)
+      if (majorMinorVersion <= 601)
       {
         if (OSUtil.IsPersonalSuite() && !OSUtil.IsHomePremium())
         {

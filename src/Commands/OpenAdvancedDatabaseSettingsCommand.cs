@@ -25,7 +25,7 @@ namespace FenraLia.Commands
 
     static OpenAdvancedDatabaseSettingsCommand()
     {
-      openDbSettings = new RoutedUICommand("Open database advanced settings", "OpedAdvancedDatabaseSettings", typeof(OpenAdvancedDatabaseSettingsCommand));
+      openDbSettings = new RoutedUICommand("Open database advanced settings", "OpenAdvancedDatabaseSettings", typeof(OpenAdvancedDatabaseSettingsCommand));
     }
 
 
@@ -55,8 +55,8 @@ namespace FenraLia.Commands
       var pageInfo = ControlParser.GetPageControlsAndResources(sender as FrameworkElement);
       FrameworkElementUtil.GatherPageInfo(pageInfo, false);
 
-      var iisDialog = new AdvancedDatabaseSettingsWindow();
-      iisDialog.ShowDialog();
+      var databaseDialog = new AdvancedDatabaseSettingsWindow();
+      databaseDialog.ShowDialog();
     }
 
 

@@ -141,7 +141,7 @@ namespace FenraLia.Constants
     /// <summary>
     /// Web folder
     /// </summary>
-    public static readonly string Installlocation = "INSTALLLOCATION";
+    public static readonly string InstallLocation = "INSTALLLOCATION";
 
     /// <summary>
     /// Data folder
@@ -218,14 +218,14 @@ namespace FenraLia.Constants
     /// </summary>
     public static readonly string ProductName = "PRODUCTNAME";
 
-    public static readonly string LofFile = "LOGFILE";
+    public static readonly string LogFile = "LOGFILE";
 
     public static readonly string HistoryFile = "HISTORYFILE";
 
     /// <summary>
     /// A setting name, not a database file name.
     /// </summary>
-    public static readonly string MsiDatabasename = "MSIDATABASENAME";
+    public static readonly string MsiDatabaseName = "MSIDATABASENAME";
 
     public static readonly string DefaultInstanceName = "DEFAULTINSTANCENAME";
 
@@ -245,7 +245,7 @@ namespace FenraLia.Constants
 
     public static readonly string DatabasesNames = "DATABASES_NAMES";
 
-    public static readonly string RegistrDBs = "RegistrDBs";
+    public static readonly string RegisteredDatabases = "RegistrDBs";
 
     public static readonly string IsNewInstance = "NEWINSTANCE";
 
@@ -299,7 +299,7 @@ namespace FenraLia.Constants
     /// </summary>
     public static readonly string OracleDataAccessAssemblyName = "Oracle.DataAccess";
 
-    public static readonly string Changeinstance = "CHANGEINSTANCE";
+    public static readonly string ChangeInstance = "CHANGEINSTANCE";
 
     public static readonly string Localhost = "localhost";
 

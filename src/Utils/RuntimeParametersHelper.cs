@@ -66,7 +66,7 @@ namespace FenraLia.Utils
     /// </returns>
     public static Dictionary<string, string> GetFoldersInfo()
     {
-      var installlocation = RuntimeParameters.GetStringParameter(PublicConstants.Installlocation);
+      var installlocation = RuntimeParameters.GetStringParameter(PublicConstants.InstallLocation);
       var dataFolder = RuntimeParameters.GetStringParameter(PublicConstants.DataFolder);
       var databaseFolder = RuntimeParameters.GetStringParameter(PublicConstants.DatabaseFolder);
       var mdfFolder = RuntimeParameters.GetStringParameter(PublicConstants.MdfFilesFolder);

@@ -54,7 +54,7 @@ namespace FenraLia.Tests
     [Fact]
     public void DestinationFoldersDefaultUnderTheInstallFolderInFullMode()
     {
-      Set(PublicConstants.FullMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site");
+      Set(PublicConstants.FullMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.InstallLocation, "/site");
 
       Assert.True(new DestinationFoldersAction().Perform());
 
@@ -67,7 +67,7 @@ namespace FenraLia.Tests
     [Fact]
     public void DestinationFoldersMoveTheDatabaseFolderWhenItsFilesLieElsewhere()
     {
-      Set(PublicConstants.FullMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site",
+      Set(PublicConstants.FullMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.InstallLocation, "/site",
           PublicConstants.DatabaseFolder, "/db", PublicConstants.MdfFilesFolder, "/disk1/MDF", PublicConstants.LdfFilesFolder, "/disk2/LDF");
 
       Assert.True(new DestinationFoldersAction().Perform());
@@ -78,22 +78,22 @@ namespace FenraLia.Tests
     [Fact]
     public void DestinationFoldersOfTheOtherModes()
     {
-      Set(PublicConstants.DatabaseOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site",
+      Set(PublicConstants.DatabaseOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.InstallLocation, "/site",
           PublicConstants.DatabaseFolder, "/db", PublicConstants.DataFolder, "/site/Data");
       Assert.True(new DestinationFoldersAction().Perform());
-      Assert.Equal("/db", Get(PublicConstants.Installlocation));
+      Assert.Equal("/db", Get(PublicConstants.InstallLocation));
       Assert.Null(Get(PublicConstants.DataFolder));
       Assert.Equal(Path.Combine("/db", "MDF"), Get(PublicConstants.MdfFilesFolder));
 
       // Without a database folder, the install folder stays and the database folder lies under it.
       RuntimeParameters.ParametersTable.Clear();
-      Set(PublicConstants.DatabaseOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site");
+      Set(PublicConstants.DatabaseOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.InstallLocation, "/site");
       Assert.True(new DestinationFoldersAction().Perform());
-      Assert.Equal("/site", Get(PublicConstants.Installlocation));
+      Assert.Equal("/site", Get(PublicConstants.InstallLocation));
       Assert.Equal(Path.Combine("/site", "Databases"), Get(PublicConstants.DatabaseFolder));
 
       RuntimeParameters.ParametersTable.Clear();
-      Set(PublicConstants.ClientOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.Installlocation, "/site",
+      Set(PublicConstants.ClientOnlyMode, "1", PublicConstants.DatabaseType, "mssql", PublicConstants.InstallLocation, "/site",
           PublicConstants.DatabaseFolder, "/db", PublicConstants.MdfFilesFolder, "/db/MDF");
       Assert.True(new DestinationFoldersAction().Perform());
       Assert.Equal(Path.Combine("/site", "Data"), Get(PublicConstants.DataFolder));
@@ -101,7 +101,7 @@ namespace FenraLia.Tests
       Assert.Null(Get(PublicConstants.MdfFilesFolder));
 
       RuntimeParameters.ParametersTable.Clear();
-      Set(PublicConstants.FullMode, "1", PublicConstants.DatabaseType, "Oracle", PublicConstants.Installlocation, "/site",
+      Set(PublicConstants.FullMode, "1", PublicConstants.DatabaseType, "Oracle", PublicConstants.InstallLocation, "/site",
           PublicConstants.MdfFilesFolder, "/db/MDF");
       Assert.True(new DestinationFoldersAction().Perform());
       Assert.Equal(Path.Combine("/site", "Databases"), Get(PublicConstants.DatabaseFolder));
@@ -112,7 +112,7 @@ namespace FenraLia.Tests
     [Fact]
     public void DestinationFoldersNeedTheInstallFolderAndTheDatabaseType()
     {
-      Set(PublicConstants.FullMode, "1", PublicConstants.Installlocation, "/site");
+      Set(PublicConstants.FullMode, "1", PublicConstants.InstallLocation, "/site");
       Assert.False(new DestinationFoldersAction().Perform());
     }
 

@@ -30,7 +30,7 @@ namespace FenraLia.Tests
     {
       RuntimeParameters.SetParameter(PublicConstants.FullMode, "1");
       RuntimeParameters.SetParameter(PublicConstants.DatabaseType, PublicConstants.MsSql);
-      RuntimeParameters.SetParameter(PublicConstants.Installlocation, "/inst");
+      RuntimeParameters.SetParameter(PublicConstants.InstallLocation, "/inst");
       RuntimeParameters.SetParameter(PublicConstants.DataFolder, "/inst/Data");
       RuntimeParameters.SetParameter(PublicConstants.DatabaseFolder, "/db");
       RuntimeParameters.SetParameter(PublicConstants.MdfFilesFolder, "/db/MDF");

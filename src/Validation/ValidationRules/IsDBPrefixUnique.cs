@@ -31,7 +31,7 @@ namespace FenraLia.Validation.ValidationRules
             {
                 // Registered names hold '*' where the prefix goes, e.g. prefix "demo" turns
                 // "*Core" into "demoCore".
-                ArrayList databases = RuntimeParameters.GetArrayListParameter(PublicConstants.RegistrDBs);
+                ArrayList databases = RuntimeParameters.GetArrayListParameter(PublicConstants.RegisteredDatabases);
 
                 string server = RuntimeParameters.GetStringParameter("SC_SQL_SERVER");
                 string user = RuntimeParameters.GetStringParameter("SC_SQL_SERVER_USER");
