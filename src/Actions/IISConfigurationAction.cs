@@ -26,7 +26,7 @@ namespace FenraLia.Actions
 
       // On IIS newer than 6, the integrated pipeline is switched on and the app pool defaults to
       // the site name plus "AppPool"; for example, "Web1" gives "Web1AppPool".
-      if (IisUtil.IsIisVersionMoreThen6)
+      if (IisUtil.IsIis6OrLater)
       {
         RuntimeParameters.AddParameter(new RuntimeParameter(PublicConstants.IntegratedPipelineMode, "1"));
 
@@ -40,7 +40,7 @@ namespace FenraLia.Actions
       // the localhost constant.
       if (siteHeader == null)
       {
-        RuntimeParameters.AddParameter(new RuntimeParameter(PublicConstants.IisSiteHeader, IisUtil.IsIisVersionMoreThen6 ? iisWebsiteName.Value : PublicConstants.Localhost));
+        RuntimeParameters.AddParameter(new RuntimeParameter(PublicConstants.IisSiteHeader, IisUtil.IsIis6OrLater ? iisWebsiteName.Value : PublicConstants.Localhost));
       }
 
       if (webSitePort == null)

@@ -10,7 +10,7 @@ namespace FenraLia.Utils
 
     public class ADUtil
     {
-        public static string CurrentUserVsDomain
+        public static string CurrentMachineUser
         {
             get
             {

@@ -33,14 +33,13 @@ namespace FenraLia.Utils
 
         public IList<string> GatherHistory(string fileName)
         {
-            string file = fileName;
             IList<string> result = new List<string>();
 
-            if (!string.IsNullOrEmpty(file) && File.Exists(file))
+            if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
             {
                 XmlDocument historyDoc = new XmlDocument();
                 historyDoc.XmlResolver = null;
-                historyDoc.Load(file);
+                historyDoc.Load(fileName);
                 
                 // Collects the text of each child of every Data element whose Key attribute equals
                 // Key. For example, <Data Key="Site"><V>a</V><V>b</V></Data> yields "a", "b".
@@ -54,7 +53,7 @@ namespace FenraLia.Utils
                     }    
                 }
 
-                historyDoc.Save(file);
+                historyDoc.Save(fileName);
             }
 
             return result;

@@ -55,8 +55,7 @@ namespace FenraLia.Utils
                 }
                 else
                 {
-                    var key = control.Key;
-                    RuntimeParameters.RemoveParameter(key);
+                    RuntimeParameters.RemoveParameter(control.Key);
                 }
             }
             

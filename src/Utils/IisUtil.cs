@@ -142,10 +142,10 @@ namespace FenraLia.Utils
         return GetApplicationPoolsForIis7();
 
       var result = new List<string>();
-      var minutesEntry = new DirectoryEntry("IIS://" + Environment.MachineName + "/w3svc");
+      var w3svcEntry = new DirectoryEntry("IIS://" + Environment.MachineName + "/w3svc");
       try
       {
-        result.AddRange(minutesEntry.Children.Cast<DirectoryEntry>().Where(childEntry => childEntry.SchemaClassName == "IIsApplicationPools").SelectMany(childEntry => childEntry.Children.Cast<DirectoryEntry>(), (childEntry, de) => de.Name));
+        result.AddRange(w3svcEntry.Children.Cast<DirectoryEntry>().Where(childEntry => childEntry.SchemaClassName == "IIsApplicationPools").SelectMany(childEntry => childEntry.Children.Cast<DirectoryEntry>(), (childEntry, de) => de.Name));
       }
       catch (Exception ex)
       {
@@ -168,8 +168,8 @@ namespace FenraLia.Utils
 
       try
       {
-        var minutesEntry = new DirectoryEntry("IIS://" + Environment.MachineName + "/w3svc");
-        foreach (DirectoryEntry childEntry in minutesEntry.Children)
+        var w3svcEntry = new DirectoryEntry("IIS://" + Environment.MachineName + "/w3svc");
+        foreach (DirectoryEntry childEntry in w3svcEntry.Children)
         {
           if (childEntry.SchemaClassName == "IIsWebServer")
           {
@@ -221,27 +221,27 @@ namespace FenraLia.Utils
         prefix = IisUtil.DefaultName;
       }
 
-      var strSiteName = RuntimeParameters.GetStringParameter(PublicConstants.IisSiteName);
-      if (!String.IsNullOrEmpty(strSiteName))
+      var appPoolName = RuntimeParameters.GetStringParameter(PublicConstants.IisSiteName);
+      if (!String.IsNullOrEmpty(appPoolName))
       {
-        strSiteName = strSiteName + ApplicationPoolNameSuffix;
+        appPoolName = appPoolName + ApplicationPoolNameSuffix;
       }
       else
       {
-        strSiteName = prefix + "1" + ApplicationPoolNameSuffix;
+        appPoolName = prefix + "1" + ApplicationPoolNameSuffix;
       }
 
       var i = 1;
       // The lookup ignores case, as IIS does.
-      while (ApplicationPoolExists(strSiteName))
+      while (ApplicationPoolExists(appPoolName))
       {
         i++;
         // After the first clash the name is always rebuilt from the prefix, even when it started
         // from the site name. For example, if prefix1AppPool is taken the next try is
         // prefix2AppPool, since i starts at 1.
-        strSiteName = prefix + i + ApplicationPoolNameSuffix;
+        appPoolName = prefix + i + ApplicationPoolNameSuffix;
       }
-      return strSiteName;
+      return appPoolName;
     }
 
     #endregion
@@ -282,7 +282,7 @@ namespace FenraLia.Utils
       }
     }
 
-    public static bool IsIisVersionMoreThen6
+    public static bool IsIis6OrLater
     {
       get { return Version >= IisVersion6; }
     }

@@ -33,14 +33,14 @@ namespace FenraLia.Utils
         IAssemblyName nameRef;
         // A version string that cannot be parsed makes the Version constructor throw. The
         // exception is not caught here.
-        var dVersion = new Version(version);
+        var requiredVersion = new Version(version);
         // Enumeration goes on while GetNextAssembly returns 0. The first entry whose name matches
         // exactly (case-sensitive) and whose version is equal wins. Culture and public key token
         // are not compared.
         while (AssemblyCache.GetNextAssembly(assemblyEnum, out nameRef) == 0)
         {
           var name = GetAssemblyName(nameRef);
-          if (name.Name == assemblyName && name.Version == dVersion)
+          if (name.Name == assemblyName && name.Version == requiredVersion)
           {
             return name;
           }
@@ -139,11 +139,11 @@ namespace FenraLia.Utils
       {
         // The property must be declared with exactly the runtime type of value. Otherwise nothing
         // is set and no error is raised.
-        var propertyWizard = instanceType.GetProperty(propertyName, value.GetType());
+        var property = instanceType.GetProperty(propertyName, value.GetType());
 
-        if (propertyWizard != null)
+        if (property != null)
         {
-          propertyWizard.SetValue(instance, value, null);
+          property.SetValue(instance, value, null);
         }
       }
     }

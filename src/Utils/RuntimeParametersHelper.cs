@@ -24,7 +24,7 @@ namespace FenraLia.Utils
     private static bool hasIisControlInfo;
     #endregion
 
-    #region MyRegion
+    #region Instance properties
     /// <summary>
     /// Gets the folders info.
     /// </summary>

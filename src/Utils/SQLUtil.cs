@@ -337,7 +337,7 @@ namespace FenraLia.Utils
 
     public static bool IsLocal(SqlConnection connection)
     {
-      var localMachine = ExcecuteSqlCommand(connection, "SELECT SERVERPROPERTY('MachineName')");
+      var localMachine = ExecuteSqlCommand(connection, "SELECT SERVERPROPERTY('MachineName')");
 
       // SERVERPROPERTY('MachineName') must start with this computer's name, compared ignoring
       // case.
@@ -350,7 +350,7 @@ namespace FenraLia.Utils
       version = string.Empty;
       if (connection != null)
       {
-        version = ExcecuteSqlCommand(connection, "SELECT SERVERPROPERTY('productversion')");
+        version = ExecuteSqlCommand(connection, "SELECT SERVERPROPERTY('productversion')");
         // productversion, e.g. "11.0.2100.60", is parsed as a Version and must be at least the
         // supported version.
         valid = (new Version(version) >= GetSupportedSqlServerVersion());
@@ -426,11 +426,11 @@ namespace FenraLia.Utils
     }
 
     /// <summary>
-    /// Excecutes the SQL command.
+    /// Executes the SQL command.
     /// </summary>
     /// <param name="connection">The connection.</param>
     /// <param name="commandString">The command string.</param>
-    private static string ExcecuteSqlCommand(SqlConnection connection, string commandString)
+    private static string ExecuteSqlCommand(SqlConnection connection, string commandString)
     {
       // Returns the first column of the first row as text. Returns null when there is no row or no
       // connection.

@@ -107,7 +107,7 @@ namespace FenraLia.Utils
     {
       // Returns an empty list when the path is empty, when the package has no SC_REGISTRYROOT
       // property, or when reading fails. Failures are reported through RaiseException, not thrown.
-      IList<string> lin = new List<string>();
+      IList<string> instances = new List<string>();
       string upgradeCode;
 
       if (!string.IsNullOrEmpty(databasePath))
@@ -139,7 +139,7 @@ namespace FenraLia.Utils
 
               foreach(var product in readyproducts)
               {
-                lin.Add(product.InstanceName);
+                instances.Add(product.InstanceName);
               }
             }
           }
@@ -150,7 +150,7 @@ namespace FenraLia.Utils
         }
       }
 
-      return lin;
+      return instances;
     }
 
     /// <summary>
@@ -234,7 +234,7 @@ namespace FenraLia.Utils
     }
 
     /// <summary>
-    /// Finds the non exting name.
+    /// Finds the non existing name.
     /// </summary>
     public static string FindNonExistingName()
     {
