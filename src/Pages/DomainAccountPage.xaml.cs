@@ -19,7 +19,7 @@ namespace FenraLia.Pages {
     private void ValidateButton_Click(object sender, RoutedEventArgs e) {
       bool valid = false;
       try {
-        valid = ADUtil.Authenticate(this.domain.Text, this.domainUser.Text, ((PasswordBox)this.PasswName.Child).Password);
+        valid = ADUtil.Authenticate(this.domain.Text, this.domainUser.Text, ((PasswordBox)this.passwordDecorator.Child).Password);
       }
       catch (Exception ex) {
         // A misspelt or unreachable domain fails to bind; the account counts as invalid.

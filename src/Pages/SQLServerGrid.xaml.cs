@@ -14,7 +14,7 @@ namespace FenraLia.Pages {
 
     private void BrowseButton_Click(object sender, RoutedEventArgs e) {
       var browseWindow = new DatabaseBrowseWindow();
-      browseWindow.SelectedValue += (window, selection) => this.DatabaseName.Value = selection.NewValue;
+      browseWindow.SelectedValue += (window, selection) => this.serverValue.Value = selection.NewValue;
       browseWindow.ShowDialog();
     }
   }

@@ -40,7 +40,7 @@ namespace FenraLia.Windows
             // The ASP.NET warning appears only on IIS 7 when ASP.NET is missing.
             if (IisUtil.IsIis7 && !IisUtil.IsAspNetInstalled)
             {
-                this.inTBLeft.Visibility = System.Windows.Visibility.Visible;
+                this.aspNetWarningText.Visibility = System.Windows.Visibility.Visible;
             }
             // The .NET version parameter is set to "4" whenever this window initializes, before OK
             // or Cancel.

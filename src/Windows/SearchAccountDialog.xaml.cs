@@ -136,15 +136,6 @@ namespace FenraLia.Windows
             this.Domain = this.domainSCB.Text;
         }
 
-        /// <summary>
-        /// The second argument only fixes T for inference and its value is unused. A null input
-        /// gives null, and any other type throws InvalidCastException.
-        /// </summary>
-        private static T Cast<T>(object obj, T type)
-        {
-            return (T)obj;
-        }
-
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
             this.SaveSelectedUser();
@@ -163,7 +154,7 @@ namespace FenraLia.Windows
             else
             {
                 this.useCurDomainUser.IsChecked = false;
-                var userValue = Cast(this.usersList.SelectedValue, new Dict<string, string>("", ""));
+                var userValue = (Dict<string, string>)this.usersList.SelectedValue;
                 if (userValue != null && !string.IsNullOrEmpty(userValue.AccountName))
                 {
                     this.DomainUser = userValue.AccountName;
